@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.IO;
+
+public class Languages : MonoBehaviour
+{
+	System.IO.StreamReader reader;
+	string line;
+    string localLang =Application.systemLanguage.ToString();
+	int i, j=0, k=0;
+    public string[] saperaterarry;
+    public List<string> setTextlist = new List<string>();
+
+	public List<string> langmeth{
+		get{
+			// Every read of this property rereads the file and appends to setTextlist.
+			return setTextlist = changeLanguage ();
+
+		}
+		set{
+			setTextlist = value;
+		}
+	}
+
+	/// <summary>
+	/// Returns the five '='-separated fields from the row picked by the system language's position
+	/// in Langlist.
+	/// </summary>
+	List<string> changeLanguage(){
+        localLang = Application.systemLanguage.ToString();
+
+		// The order here is the row order in AllLangData.xml. Index 4 (Arabic) triggers reshaping.
+		// An unlisted language leaves j unchanged, starting at 0 (English).
+		string[] Langlist = {"English","French","Italian","Russian","Arabic","Japanese","Turkish","Chinese","Korean","Portuguese","Spanish"};
+		for(i=0;i<Langlist.Length;i++){
+			if(localLang==Langlist[i])
+			{
+				j=i;
+			}
+		}
+
+        try
+        {
+            reader = new StreamReader(Application.persistentDataPath + "/AllLangData.xml", false);
+        }
+        catch (System.Exception e)
+        {
+            Debug.Log(" Error in localizationfile:  " + e);
+        }
+
+        // Each pass reads two lines, one in the condition and one into line. k counts passes, so
+        // row j is the second line of pass j.
+        while (reader.ReadLine() != null)
+        {
+                line = reader.ReadLine();
+                if (line == null)
+                {
+                    Debug.Log("No data is find");
+
+                }
+                if (k == j)
+                {
+                    // Fields 0–4 are used, so a row with fewer than five parts throws
+                    // IndexOutOfRangeException.
+                    saperaterarry = line.Split('=');
+
+                    if (j == 4)
+
+                    {
+
+                        for (int n = 0; n < 5; n++)
+                        {
+                            // ArabicFixer reshapes the text so Arabic letters display joined.
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[0]));
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[1]));
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[2]));
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[3]));
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[4]));
+                        }
+                    }
+                    else
+                    {
+                        setTextlist.Add(saperaterarry[0]);
+                        setTextlist.Add(saperaterarry[1]);
+                        setTextlist.Add(saperaterarry[2]);
+                        setTextlist.Add(saperaterarry[3]);
+                        setTextlist.Add(saperaterarry[4]);
+                    }
+                }
+                k++;
+            }
+
+            reader.Close();
+
+        return setTextlist;
+
+    }
+}
