@@ -1,0 +1,143 @@
+// The host program: it does the engine's part for the game's scripts (the frame loop, the objects of each
+// scene, the input) and prints what the game does. Modes: prototype.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Velririo.Prototype;
+
+namespace Host
+{
+	public static class Program
+	{
+		public const float FrameTime = 0.02f;
+
+		public static int Main(string[] p_args)
+		{
+			if (p_args.Length == 0)
+			{
+				Console.Error.WriteLine("usage: host prototype [key:frames ...]   (keys: up, down, left, right, none; none given: read them from input)");
+				return 2;
+			}
+			Options options = new Options(p_args);
+			if (options.Has("--log"))
+			{
+				Application.RegisterLogCallback((message, stack, type) => Console.Error.WriteLine("[" + type + "] " + message));
+			}
+			switch (p_args[0])
+			{
+				case "prototype":
+					RunPrototype(options);
+					return 0;
+				default:
+					Console.Error.WriteLine("unknown mode " + p_args[0]);
+					return 2;
+			}
+		}
+
+		/// <summary>Moves the ball with the arrow keys given as key:frames steps and prints the positions.</summary>
+		private static void RunPrototype(Options p_options)
+		{
+			Scenes.Install();
+			EngineHost.LoadScene(PrototypeScene.Name);
+			IEnumerable<string> steps = p_options.Positional.Count > 0 ? p_options.Positional : ReadLines();
+			int frame = 0;
+			foreach (string step in steps)
+			{
+				string[] parts = step.Trim().Split(':');
+				if (parts[0].Length == 0)
+				{
+					continue;
+				}
+				KeyCode key = ArrowKey(parts[0]);
+				int frames = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 1;
+				EngineHost.SetKey(key, true);
+				for (int i = 0; i < frames; i++)
+				{
+					EngineHost.Step(FrameTime);
+					if (++frame % 10 == 0)
+					{
+						PrintPrototype(frame);
+					}
+				}
+				EngineHost.SetKey(key, false);
+			}
+			if (frame % 10 != 0)
+			{
+				PrintPrototype(frame);
+			}
+		}
+
+		private static IEnumerable<string> ReadLines()
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				yield return line;
+			}
+		}
+
+		private static KeyCode ArrowKey(string p_name)
+		{
+			switch (p_name.ToLowerInvariant())
+			{
+				case "up": return KeyCode.UpArrow;
+				case "down": return KeyCode.DownArrow;
+				case "left": return KeyCode.LeftArrow;
+				case "right": return KeyCode.RightArrow;
+				case "none": return KeyCode.None;
+			}
+			throw new ArgumentException("unknown key " + p_name);
+		}
+
+		private static void PrintPrototype(int p_frame)
+		{
+			PrototypeGameController game = PrototypeGameController.Instance;
+			Console.WriteLine("frame " + p_frame + "  ball " + game.Ball.transform.position);
+			foreach (PrototypeTeam team in game.Teams)
+			{
+				List<string> players = new List<string>();
+				foreach (PrototypeTeamPlayer player in team.PlayerList)
+				{
+					Vector2 cell = PrototypeFieldGrid.WorldToGrid(player.transform.position);
+					players.Add(player.transform.position + " cell " + cell.x + "," + cell.y);
+				}
+				Console.WriteLine("  " + team.name + " " + team.TeamState + ": " + string.Join("  ", players));
+			}
+		}
+	}
+
+	/// <summary>The command line: positional words and --name value options.</summary>
+	public sealed class Options
+	{
+		public readonly List<string> Positional = new List<string>();
+		private readonly Dictionary<string, string> m_named = new Dictionary<string, string>();
+
+		public Options(string[] p_args)
+		{
+			for (int i = 1; i < p_args.Length; i++)
+			{
+				if (p_args[i].StartsWith("--", StringComparison.Ordinal))
+				{
+					bool hasValue = i + 1 < p_args.Length && !p_args[i + 1].StartsWith("--", StringComparison.Ordinal);
+					m_named[p_args[i]] = hasValue ? p_args[++i] : string.Empty;
+				}
+				else
+				{
+					Positional.Add(p_args[i]);
+				}
+			}
+		}
+
+		public bool Has(string p_name)
+		{
+			return m_named.ContainsKey(p_name);
+		}
+
+		public string Get(string p_name, string p_default)
+		{
+			string value;
+			return m_named.TryGetValue(p_name, out value) ? value : p_default;
+		}
+	}
+}
