@@ -577,7 +577,7 @@ public class GameController : UnityEngine.MonoBehaviour {
     /// <summary>
     /// A null team sets both teams to neutral.
     /// </summary>
-    public void UpdateTeamStates(Team m_attackingTeam) {
+    public void UpdateTeamStates(Team m_attackingTeam = null) {
         if(m_attackingTeam == null) {
             LeftTeam.SetState(Team.States.NEUTRAL);
             RightTeam.SetState(Team.States.NEUTRAL);

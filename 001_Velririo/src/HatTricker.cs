@@ -34,7 +34,7 @@ public class HatTricker : AchievementCondition
 		TeamPlayer scorer = (TeamPlayer)p_params[0];
 		if(scorer != null)
 		{
-			if(scorer.ID == MatchPlayerID.Captain)
+			if(scorer.IsCaptain)
 			{
 				m_numGoalsScoredWithCaptain += 1;
 			}

@@ -46,8 +46,8 @@ public class InputController : MonoBehaviour
 	{
 		try
 		{
-			String b1 = GameConfiguration.Instance.Button1;
-			String b2 = GameConfiguration.Instance.Button2;
+			String b1 = Singleton<GameConfiguration>.Instance.Button1;
+			String b2 = Singleton<GameConfiguration>.Instance.Button2;
 			
 			Button0KeyCode = (KeyCode)Enum.Parse(typeof(KeyCode), b1, true);
 			Button1KeyCode = (KeyCode)Enum.Parse(typeof(KeyCode), b2, true);

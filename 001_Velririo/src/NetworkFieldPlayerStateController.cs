@@ -19,8 +19,8 @@ public class NetworkFieldPlayerStateController : NetworkTeamPlayerStateControlle
 		_stateToString[(int)FieldPlayer.States.Moving] = "Event Moving";
 		_stateToString[(int)FieldPlayer.States.Passing] = "Event Passing";
 		_stateToString[(int)FieldPlayer.States.Tackling] = "Event Tackling";
-		_stateToString[(int)FieldPlayer.States.PrepareKick] = "Event Preparing Kick";
-		_stateToString[(int)FieldPlayer.States.Kick] = "Event Kicking";
+		_stateToString[(int)FieldPlayer.States.PreparingKick] = "Event Preparing Kick";
+		_stateToString[(int)FieldPlayer.States.Kicking] = "Event Kicking";
 		_stateToString[(int)FieldPlayer.States.Falling] = "Event Falling";
 		
 		// Keys must match the FSM state names exactly.
@@ -29,8 +29,8 @@ public class NetworkFieldPlayerStateController : NetworkTeamPlayerStateControlle
 		_stringToState["Moving"] = (int)FieldPlayer.States.Moving;
 		_stringToState["Passing"] = (int)FieldPlayer.States.Passing;
 		_stringToState["Tackling"] = (int)FieldPlayer.States.Tackling;
-		_stringToState["Preparing Kick"] = (int)FieldPlayer.States.PrepareKick;
-		_stringToState["Kicking"] = (int)FieldPlayer.States.Kick;
+		_stringToState["Preparing Kick"] = (int)FieldPlayer.States.PreparingKick;
+		_stringToState["Kicking"] = (int)FieldPlayer.States.Kicking;
 		_stringToState["Falling"] = (int)FieldPlayer.States.Falling;
 	}
 }

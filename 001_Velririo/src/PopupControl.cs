@@ -86,7 +86,7 @@ public class PopupControl : MonoBehaviour
 
         // A lone OK button is centred by moving it to x 0; the move is not undone for later
         // popups.
-        if (popupInfo.Type == PopupManager.PopupType.Ok && popupInfo.ButtonOneTarget != null && popupInfo.ButtonTwoTarget == null)
+        if (popupInfo.Type == PopupManager.PopupType.ALERT && popupInfo.ButtonOneTarget != null && popupInfo.ButtonTwoTarget == null)
         {
             var position = Button1.transform.localPosition;
             position.x = 0;

@@ -505,7 +505,7 @@ public abstract class TeamPlayer : MonoBehaviour
 		}
 		else if (CurrentTeam != p_playerHit.CurrentTeam)
 		{
-			if (p_playerHit.CurrentTeam.TeamName != GameFlowController.Instance.PlayerTeam.Team) 
+			if (p_playerHit.CurrentTeam.GetName() != GameFlowController.Instance.PlayerTeam.Team) 
 			{
 				if(!GameFlowController.Instance.IsSinglePlayer)
 				{

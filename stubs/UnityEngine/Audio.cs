@@ -37,6 +37,7 @@ namespace UnityEngine
 		public void Play()
 		{
 			m_playing = clip != null;
+			m_time = 0f;
 			m_scheduledStart = -1;
 			m_scheduledEnd = -1;
 		}

@@ -94,7 +94,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0)
+					if (field.IsInitOnly || Attribute.IsDefined(field, typeof(NonSerializedAttribute)))
 					{
 						continue;
 					}
@@ -128,7 +128,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return p_type.Namespace == "UnityEngine" || (p_type.Attributes & TypeAttributes.Serializable) != 0;
+			return p_type.Namespace == "UnityEngine" || Attribute.IsDefined(p_type, typeof(SerializableAttribute));
 		}
 
 		private static void CopyFields(object p_source, object p_target, Dictionary<Object, Object> p_map)
@@ -179,11 +179,27 @@ namespace UnityEngine
 			return instance;
 		}
 
-		/// <summary>Makes an object as the engine does: with its parameterless constructor if it has one.</summary>
+		/// <summary>Makes an object as the engine does: with its parameterless constructor if it has one;
+		/// otherwise no constructor of its own runs, only those of the nearest base class that has one.</summary>
 		internal static object NewInstance(Type p_type)
 		{
-			ConstructorInfo constructor = p_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			return constructor != null ? constructor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(p_type);
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			ConstructorInfo constructor = p_type.GetConstructor(flags, null, Type.EmptyTypes, null);
+			if (constructor != null)
+			{
+				return constructor.Invoke(null);
+			}
+			object instance = RuntimeHelpers.GetUninitializedObject(p_type);
+			for (Type t = p_type.BaseType; t != null; t = t.BaseType)
+			{
+				ConstructorInfo baseConstructor = t.GetConstructor(flags, null, Type.EmptyTypes, null);
+				if (baseConstructor != null)
+				{
+					baseConstructor.Invoke(instance, null);
+					break;
+				}
+			}
+			return instance;
 		}
 	}
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -39,16 +38,7 @@ namespace UnityEngine
 
 		internal static Component CreateComponent(Type p_type, GameObject p_owner)
 		{
-			Component component;
-			ConstructorInfo constructor = p_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (constructor != null)
-			{
-				component = (Component)constructor.Invoke(null);
-			}
-			else
-			{
-				component = (Component)RuntimeHelpers.GetUninitializedObject(p_type);
-			}
+			Component component = (Component)Cloner.NewInstance(p_type);
 			component.m_gameObject = p_owner;
 			p_owner.m_components.Add(component);
 			return component;

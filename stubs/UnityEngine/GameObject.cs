@@ -274,9 +274,10 @@ namespace UnityEngine
 			SendMessage(p_method, null, p_options);
 		}
 
+		/// <summary>Inactive objects get no messages, as in the engine.</summary>
 		public void SendMessage(string p_method, object p_value, SendMessageOptions p_options)
 		{
-			bool received = Messages.Send(this, p_method, p_value);
+			bool received = activeInHierarchy && Messages.Send(this, p_method, p_value);
 			if (!received && p_options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + p_method + " has no receiver!");

@@ -164,7 +164,7 @@ namespace UnityEngine
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 
-		/// <summary>For a body moved by MovePosition, the speed of its last step.</summary>
+		/// <summary>For a kinematic body, the speed of its last step (MovePosition); zero when it stood still.</summary>
 		public Vector3 velocity
 		{
 			get { return m_velocity; }
@@ -192,7 +192,11 @@ namespace UnityEngine
 				m_velocity = (m_moveTarget.Value - from) / p_deltaTime;
 				m_moveTarget = null;
 			}
-			else if (!m_IsKinematic)
+			else if (m_IsKinematic)
+			{
+				m_velocity = Vector3.zero;
+			}
+			else
 			{
 				if (m_UseGravity)
 				{

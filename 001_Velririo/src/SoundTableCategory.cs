@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A group of the SoundManager's table.
+/// </summary>
+[System.Serializable]
+public class SoundTableCategory
+{
+	public SoundTableItem[] Sounds;
+}
