@@ -22,13 +22,15 @@ namespace Host
 			Options options = new Options(p_args);
 			if (options.Has("--log"))
 			{
-				Application.RegisterLogCallback((message, stack, type) => Console.Error.WriteLine("[" + type + "] " + message));
+				Application.RegisterLogCallback((message, stack, type) => Console.Error.WriteLine("[" + type + "] " + message + (type == LogType.Exception ? "\n" + stack : string.Empty)));
 			}
 			switch (p_args[0])
 			{
 				case "prototype":
 					RunPrototype(options);
 					return 0;
+				case "match":
+					return RunMatch(options);
 				default:
 					Console.Error.WriteLine("unknown mode " + p_args[0]);
 					return 2;
@@ -66,6 +68,29 @@ namespace Host
 			{
 				PrintPrototype(frame);
 			}
+		}
+
+		/// <summary>A single-player cup match: the player's team set up as the menus would, played to its end.</summary>
+		private static int RunMatch(Options p_options)
+		{
+			EngineHost.PersistentDataPath = p_options.Get("--data", EngineHost.PersistentDataPath);
+			UnityEngine.Random.seed = int.Parse(p_options.Get("--seed", "1"), CultureInfo.InvariantCulture);
+			GameMapper.TeamName team = (GameMapper.TeamName)Enum.Parse(typeof(GameMapper.TeamName), p_options.Get("--team", "Ben10"), true);
+			GameMapper.CharacterName captain = (GameMapper.CharacterName)Enum.Parse(typeof(GameMapper.CharacterName), p_options.Get("--captain", "Ben"), true);
+			GameMapper.CountryName country = (GameMapper.CountryName)Enum.Parse(typeof(GameMapper.CountryName), p_options.Get("--country", "Brazil"), true);
+
+			Scenes.Install();
+			MatchScenes.BuildPersistent();
+			GameProfileController.Instance.LoadProfileLocal();
+			GameFlowController.Instance.SetPlayerTeam(team, country, captain);
+			GameFlowController.Instance.SetupCup();
+			Console.WriteLine("cup of " + team + " (" + captain + ", " + country + "): " + string.Join(", ", GameFlowController.Instance.CurrentCup.Matches));
+			Console.WriteLine("match " + (GameFlowController.Instance.CurrentCupMatch + 1) + ": " + team + " - " + GameFlowController.Instance.OpponentTeam.Team + " at " + GameFlowController.Instance.Stadium);
+			GameFlowController.Instance.StartMatch();
+			MatchRunner runner = new MatchRunner(Console.WriteLine);
+			runner.PlayToEnd();
+			EngineHost.Quit();
+			return runner.Finished ? 0 : 1;
 		}
 
 		private static IEnumerable<string> ReadLines()

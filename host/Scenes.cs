@@ -12,6 +12,8 @@ namespace Host
 		{
 			{ PrototypeScene.Name, PrototypeScene.Build },
 			{ LoadLevelController.LoadLevelSceneName, BuildLoadLevel },
+			{ "loading", MatchScenes.BuildLoading },
+			{ "gameplay", MatchScenes.BuildGameplay },
 		};
 
 		/// <summary>Hands the scene builders to the engine; a scene without a builder loads empty.</summary>

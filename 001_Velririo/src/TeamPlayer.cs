@@ -209,8 +209,8 @@ public abstract class TeamPlayer : MonoBehaviour
 		{
 			return;
 		}
-		// The direction points from the target back to the ball.
-		Vector3 direction = Ball.Instance.transform.position - CurrentPassTarget.transform.position;
+		// The direction points from the ball to the target.
+		Vector3 direction = CurrentPassTarget.transform.position - Ball.Instance.transform.position;
 		Ball.Instance.Pass(direction.normalized * CurrentPassTarget.PlayerData.PassStrength,
 						   Ball.Instance.transform.position,
 						   CurrentPassTarget.transform.position,

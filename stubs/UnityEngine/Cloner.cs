@@ -179,6 +179,41 @@ namespace UnityEngine
 			return instance;
 		}
 
+		/// <summary>As the engine's serializer leaves them: serialized arrays and lists empty, strings empty,
+		/// serializable class fields made, never null.</summary>
+		internal static void InitSerialized(object p_target, int p_depth = 0)
+		{
+			if (p_depth > 7)
+			{
+				return;
+			}
+			foreach (FieldInfo field in SerializedFields(p_target.GetType()))
+			{
+				Type type = field.FieldType;
+				if (field.GetValue(p_target) != null || typeof(Object).IsAssignableFrom(type))
+				{
+					continue;
+				}
+				if (type == typeof(string))
+				{
+					field.SetValue(p_target, string.Empty);
+				}
+				else if (type.IsArray)
+				{
+					field.SetValue(p_target, Array.CreateInstance(type.GetElementType(), 0));
+				}
+				else if (!type.IsValueType)
+				{
+					object value = NewInstance(type);
+					if (!type.IsGenericType)
+					{
+						InitSerialized(value, p_depth + 1);
+					}
+					field.SetValue(p_target, value);
+				}
+			}
+		}
+
 		/// <summary>Makes an object as the engine does: with its parameterless constructor if it has one;
 		/// otherwise no constructor of its own runs, only those of the nearest base class that has one.</summary>
 		internal static object NewInstance(Type p_type)

@@ -39,6 +39,7 @@ namespace UnityEngine
 		internal static Component CreateComponent(Type p_type, GameObject p_owner)
 		{
 			Component component = (Component)Cloner.NewInstance(p_type);
+			Cloner.InitSerialized(component);
 			component.m_gameObject = p_owner;
 			p_owner.m_components.Add(component);
 			return component;

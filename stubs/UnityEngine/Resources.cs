@@ -91,6 +91,7 @@ namespace UnityEngine
 			if (p_root.TryGetProperty("type", out type) && !p_root.TryGetProperty("components", out _))
 			{
 				Object asset = (Object)Cloner.NewInstance(TypeByName(type.GetString()));
+				Cloner.InitSerialized(asset);
 				asset.name = p_name;
 				JsonFields.Apply(asset, p_root, null);
 				return asset;
@@ -225,6 +226,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type p_type)
 		{
 			ScriptableObject instance = (ScriptableObject)Cloner.NewInstance(p_type);
+			Cloner.InitSerialized(instance);
 			instance.name = string.Empty;
 			return instance;
 		}

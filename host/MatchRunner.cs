@@ -1,0 +1,105 @@
+// The host's part during a match: it plays frames, gives the key the human's kick-off waits for, taps
+// the tutorial away as a player would, and prints what the game does (kick-offs, goals with their
+// scorer and the score, golden goal, the final score).
+using System;
+using UnityEngine;
+
+namespace Host
+{
+	public sealed class MatchRunner
+	{
+		private readonly Action<string> m_print;
+		private string m_state;
+		private int m_left;
+		private int m_right;
+		private bool m_goldenGoal;
+		private bool m_keyHeld;
+
+		public MatchRunner(Action<string> p_print)
+		{
+			m_print = p_print;
+		}
+
+		/// <summary>The match ended: the game controller's FSM reached its last state.</summary>
+		public bool Finished
+		{
+			get { return m_state == "End"; }
+		}
+
+		/// <summary>Plays frames until the match in progress (or about to load) has ended.</summary>
+		public void PlayToEnd(int p_maxFrames = 100000)
+		{
+			for (int i = 0; i < p_maxFrames && !Finished; i++)
+			{
+				Frame();
+			}
+		}
+
+		public void Frame()
+		{
+			EngineHost.Step(Program.FrameTime);
+			GameController game = GameController.Instance;
+			if (game == null)
+			{
+				return;
+			}
+			Observe(game);
+			Play(game);
+		}
+
+		private void Play(GameController p_game)
+		{
+			if (m_keyHeld)
+			{
+				EngineHost.SetKey(KeyCode.Space, false);
+				m_keyHeld = false;
+			}
+			else if (m_state == "KickOff" && p_game.GetKickoffTeam() == p_game.PlayerTeam && Ball.Instance.GetOwner() != null)
+			{
+				EngineHost.SetKey(KeyCode.Space, true);
+				m_keyHeld = true;
+			}
+			if (p_game.MobileInGameInstructions.gameObject.activeSelf)
+			{
+				p_game.MobileInGameInstructions.SendMessage("OnClick");
+			}
+		}
+
+		private void Observe(GameController p_game)
+		{
+			string state = p_game.GetComponent<PlayMakerFSM>().ActiveStateName;
+			if (state == m_state)
+			{
+				return;
+			}
+			m_state = state;
+			int left = p_game.GetScore(true);
+			int right = p_game.GetScore(false);
+			if (left != m_left || right != m_right)
+			{
+				m_left = left;
+				m_right = right;
+				TeamPlayer scorer = Ball.Instance.LastBallPosession;
+				m_print("goal: " + scorer.Character + " of " + scorer.CurrentTeam.GetName() + ", " + Score(p_game));
+			}
+			if (p_game.GoldenGoalActive && !m_goldenGoal)
+			{
+				m_goldenGoal = true;
+				m_print("time up on a draw: golden goal");
+			}
+			if (state == "KickOff")
+			{
+				m_print("kick-off: " + p_game.GetKickoffTeam().GetName());
+			}
+			else if (state == "End")
+			{
+				m_print("final score: " + Score(p_game));
+			}
+		}
+
+		private static string Score(GameController p_game)
+		{
+			return p_game.LeftTeam.GetName() + " " + p_game.GetScore(true) + " - " + p_game.GetScore(false) + " " + p_game.RightTeam.GetName();
+		}
+	}
+}
