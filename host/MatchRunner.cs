@@ -9,6 +9,7 @@ namespace Host
 	public sealed class MatchRunner
 	{
 		private readonly Action<string> m_print;
+		private GameController m_game;
 		private string m_state;
 		private int m_left;
 		private int m_right;
@@ -67,6 +68,14 @@ namespace Host
 
 		private void Observe(GameController p_game)
 		{
+			if (!ReferenceEquals(p_game, m_game))
+			{
+				m_game = p_game;
+				m_state = null;
+				m_left = 0;
+				m_right = 0;
+				m_goldenGoal = false;
+			}
 			string state = p_game.GetComponent<PlayMakerFSM>().ActiveStateName;
 			if (state == m_state)
 			{

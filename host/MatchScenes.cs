@@ -1,5 +1,6 @@
 // The host's part for the match: the persistent controllers the first scene holds, the "loading" scene
 // and the "gameplay" scene, built with their inspector fields from the Resources data.
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -82,6 +83,7 @@ namespace Host
 
 			UIHUDController hud = Hud();
 			Cutscenes(hud, camera);
+			MenuScenes.BuildGameplayScreens();
 			controllerObject.SetActive(true);
 			Input();
 			hud.gameObject.SetActive(true);
@@ -214,6 +216,32 @@ namespace Host
 			EngineHost.Configure(component, p_resourcePath);
 			go.SetActive(true);
 			return component;
+		}
+
+		public static UILabel Label(Transform p_parent, string p_name)
+		{
+			return Go(p_name, p_parent).AddComponent<UILabel>();
+		}
+
+		public static UISprite Sprite(Transform p_parent, string p_name)
+		{
+			return Go(p_name, p_parent).AddComponent<UISprite>();
+		}
+
+		/// <summary>A button: its click message calls the function on the target, as NGUI's button message does.</summary>
+		public static GameObject Button(Transform p_parent, string p_name, GameObject p_target, string p_function)
+		{
+			GameObject go = Go(p_name, p_parent);
+			UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+			message.target = p_target;
+			message.functionName = p_function;
+			return go;
+		}
+
+		/// <summary>Sets a serialized field that the script keeps private, as loading a scene does.</summary>
+		public static void Set(object p_target, string p_field, object p_value)
+		{
+			p_target.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p_target, p_value);
 		}
 
 		/// <summary>A trigger box of the field.</summary>

@@ -70,7 +70,8 @@ namespace Host
 			}
 		}
 
-		/// <summary>A single-player cup match: the player's team set up as the menus would, played to its end.</summary>
+		/// <summary>The single-player cup: the boot scenes, the menus where the player picks country, team and
+		/// captain, and the cup's matches one after another until the cup is won or lost.</summary>
 		private static int RunMatch(Options p_options)
 		{
 			EngineHost.PersistentDataPath = p_options.Get("--data", EngineHost.PersistentDataPath);
@@ -80,17 +81,11 @@ namespace Host
 			GameMapper.CountryName country = (GameMapper.CountryName)Enum.Parse(typeof(GameMapper.CountryName), p_options.Get("--country", "Brazil"), true);
 
 			Scenes.Install();
-			MatchScenes.BuildPersistent();
-			GameProfileController.Instance.LoadProfileLocal();
-			GameFlowController.Instance.SetPlayerTeam(team, country, captain);
-			GameFlowController.Instance.SetupCup();
-			Console.WriteLine("cup of " + team + " (" + captain + ", " + country + "): " + string.Join(", ", GameFlowController.Instance.CurrentCup.Matches));
-			Console.WriteLine("match " + (GameFlowController.Instance.CurrentCupMatch + 1) + ": " + team + " - " + GameFlowController.Instance.OpponentTeam.Team + " at " + GameFlowController.Instance.Stadium);
-			GameFlowController.Instance.StartMatch();
-			MatchRunner runner = new MatchRunner(Console.WriteLine);
+			EngineHost.LoadScene(MenuScenes.Preload);
+			MenuRunner runner = new MenuRunner(Console.WriteLine, team, captain, country);
 			runner.PlayToEnd();
 			EngineHost.Quit();
-			return runner.Finished ? 0 : 1;
+			return runner.Done ? 0 : 1;
 		}
 
 		private static IEnumerable<string> ReadLines()

@@ -12,6 +12,10 @@ namespace Host
 		{
 			{ PrototypeScene.Name, PrototypeScene.Build },
 			{ LoadLevelController.LoadLevelSceneName, BuildLoadLevel },
+			{ MenuScenes.Preload, MenuScenes.BuildPreload },
+			{ MenuScenes.AppLoader, MenuScenes.BuildAppLoader },
+			{ MenuScenes.Login, MenuScenes.BuildLogin },
+			{ MenuScenes.Lobby, MenuScenes.BuildLobby },
 			{ "loading", MatchScenes.BuildLoading },
 			{ "gameplay", MatchScenes.BuildGameplay },
 		};

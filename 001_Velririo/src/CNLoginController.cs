@@ -8,14 +8,12 @@ public class CNLoginController : MonoBehaviour
 
 	private void Start()
 	{
-		// Logged(false) below runs in every case, so a skipped login still ends in a guest reset
-		// and a second title-scene load.
+		// A skipped login keeps the local profile; otherwise the player logs in or plays as a guest
+		// with the scene's buttons.
 		if(Singleton<GameConfiguration>.Instance.SkipLoginScreen)
 		{
 			Logged(true);
 		}
-		
-		Logged(false);
 	}
 	
 	public void LoginButton()

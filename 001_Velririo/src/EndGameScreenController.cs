@@ -10,14 +10,17 @@ public class EndGameScreenController : CopatoonScreen
 	public UIController.TeamUIElements LeftTeam;
 	public UIController.TeamUIElements RightTeam;
 
-	public override void Show()
+	/// <summary>
+	/// Filled when switched on: it is the first screen of the match's scene, which UIController only
+	/// switches on.
+	/// </summary>
+	protected override void OnEnable()
 	{
 		GameFlowController flow = GameFlowController.Instance;
 		GameFlowController.TeamMatchInfo left = flow.PlayerIsLeftTeam ? flow.PlayerTeam : flow.LastOpponentTeam;
 		GameFlowController.TeamMatchInfo right = flow.PlayerIsLeftTeam ? flow.LastOpponentTeam : flow.PlayerTeam;
 		LeftTeam.ScoreLabel.text = left.FinalScore.ToString();
 		RightTeam.ScoreLabel.text = right.FinalScore.ToString();
-		base.Show();
 	}
 
 	public void HandleContinueButton()

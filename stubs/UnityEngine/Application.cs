@@ -60,7 +60,16 @@ namespace UnityEngine
 
 		public static int targetFrameRate = -1;
 
-		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
+		/// <summary>The folder exists, as the engine makes it.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				Directory.CreateDirectory(EngineHost.PersistentDataPath);
+				return EngineHost.PersistentDataPath;
+			}
+		}
+
 		public static string dataPath { get { return EngineHost.DataPath; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
 		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
@@ -205,7 +214,6 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));
 		}
 	}

@@ -16,7 +16,7 @@ namespace Velririo.Tests
 
 		protected string State
 		{
-			get { return Game.GetComponent<PlayMakerFSM>().ActiveStateName; }
+			get { return Game == null ? string.Empty : Game.GetComponent<PlayMakerFSM>().ActiveStateName; }
 		}
 
 		/// <summary>Starts the first cup match of the team and plays until the game controller is in p_state.</summary>

@@ -1,0 +1,172 @@
+// The host's part in the menus: it plays frames, and on each screen, once it has come in, it presses
+// the button a player would press for a single-player cup of the chosen team (the click message to the
+// button); it prints each screen shown and each result. During a match the MatchRunner plays.
+using System;
+using UnityEngine;
+
+namespace Host
+{
+	public sealed class MenuRunner
+	{
+		private readonly Action<string> m_print;
+		private readonly MatchRunner m_match;
+		private readonly GameMapper.TeamName m_team;
+		private readonly GameMapper.CharacterName m_captain;
+		private readonly GameMapper.CountryName m_country;
+		private string m_scene;
+		private CopatoonScreen m_screen;
+		private int m_frames;
+		private int m_step;
+		private bool m_cupOver;
+
+		public MenuRunner(Action<string> p_print, GameMapper.TeamName p_team, GameMapper.CharacterName p_captain, GameMapper.CountryName p_country)
+		{
+			m_print = p_print;
+			m_match = new MatchRunner(p_print);
+			m_team = p_team;
+			m_captain = p_captain;
+			m_country = p_country;
+		}
+
+		/// <summary>The cup is over and the title screen is back.</summary>
+		public bool Done { get; private set; }
+
+		public void PlayToEnd(int p_maxFrames = 200000)
+		{
+			for (int i = 0; i < p_maxFrames && !Done; i++)
+			{
+				Frame();
+			}
+		}
+
+		public void Frame()
+		{
+			m_match.Frame();
+			if (Application.loadedLevelName != m_scene)
+			{
+				m_scene = Application.loadedLevelName;
+				m_print("scene: " + m_scene);
+			}
+			GameObject accept = GameObject.Find("AcceptButton");
+			if (accept != null)
+			{
+				m_print("terms: accepted");
+				accept.SendMessage("OnClick");
+			}
+			CopatoonScreen screen = StableScreen();
+			if (screen != m_screen)
+			{
+				m_screen = screen;
+				m_frames = 0;
+				m_step = 0;
+				if (screen != null)
+				{
+					m_print("screen: " + screen.name);
+				}
+			}
+			if (screen != null && ++m_frames % 10 == 0)
+			{
+				Act(screen);
+				m_step++;
+			}
+		}
+
+		/// <summary>The screen that is shown alone and done coming in, or null.</summary>
+		private static CopatoonScreen StableScreen()
+		{
+			CopatoonScreen shown = null;
+			foreach (CopatoonScreen screen in UnityEngine.Object.FindObjectsOfType(typeof(CopatoonScreen)))
+			{
+				if (screen.IsVisible)
+				{
+					if (shown != null || screen.GetComponent<Animation>().isPlaying)
+					{
+						return null;
+					}
+					shown = screen;
+				}
+			}
+			return shown;
+		}
+
+		private void Act(CopatoonScreen p_screen)
+		{
+			GameFlowController flow = GameFlowController.Instance;
+			if (p_screen is MenuScreenController)
+			{
+				Done = m_cupOver;
+				if (!Done)
+				{
+					Click(p_screen, "SinglePlayer");
+				}
+			}
+			else if (p_screen is CountrySelectionScreenController)
+			{
+				foreach (CountryButton button in p_screen.GetComponentsInChildren<CountryButton>())
+				{
+					if (button.Country == m_country)
+					{
+						button.SendMessage("OnClick");
+					}
+				}
+			}
+			else if (p_screen is TeamSelectionScreenController)
+			{
+				TeamStep(p_screen);
+			}
+			else if (p_screen is CupMatchScreenController && m_step == 0)
+			{
+				m_print("cup match " + (flow.CurrentCupMatch + (flow.InGame ? 2 : 1)) + ": " + flow.PlayerTeam.Team + " - " + flow.OpponentTeam.Team + " at " + flow.Stadium);
+				Click(p_screen, "Play");
+			}
+			else if (p_screen is EndGameScreenController && m_step == 0)
+			{
+				m_print("result: " + (flow.PlayerWon ? "won " : "lost ") + flow.PlayerTeam.FinalScore + " - " + flow.LastOpponentTeam.FinalScore + " against " + flow.LastOpponentTeam.Team);
+				Click(p_screen, "Continue");
+			}
+			else if (p_screen is VictoryScreenController && m_step == 0)
+			{
+				Click(p_screen, "SinglePlayer/Next");
+			}
+			else if ((p_screen is DefeatScreenController || p_screen is CupVictoryScreenController) && m_step == 0)
+			{
+				m_print(p_screen is DefeatScreenController ? "the cup is lost" : "the cup is won");
+				m_cupOver = true;
+				Click(p_screen, "MainMenu");
+			}
+		}
+
+		private void TeamStep(CopatoonScreen p_screen)
+		{
+			if (m_step == 0)
+			{
+				foreach (TeamButton button in p_screen.GetComponentsInChildren<TeamButton>())
+				{
+					if (button.Team == m_team)
+					{
+						button.SendMessage("OnClick");
+					}
+				}
+			}
+			else if (m_step == 1)
+			{
+				foreach (CaptainButton button in p_screen.GetComponentsInChildren<CaptainButton>())
+				{
+					if (button.Captain == m_captain)
+					{
+						button.SendMessage("OnClick");
+					}
+				}
+			}
+			else if (m_step == 2)
+			{
+				Click(p_screen, "Continue");
+			}
+		}
+
+		private static void Click(Component p_screen, string p_button)
+		{
+			p_screen.transform.Find(p_button).gameObject.SendMessage("OnClick");
+		}
+	}
+}
