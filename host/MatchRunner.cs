@@ -15,6 +15,12 @@ namespace Host
 		private int m_right;
 		private bool m_goldenGoal;
 		private bool m_keyHeld;
+		private int m_frame;
+
+		/// <summary>When set, the player works the on-screen buttons blindly, in a fixed rhythm: a tap on
+		/// the pass button (a pass, or a switch to the player nearest the ball), then the kick button held
+		/// for most of a second (a charged kick, or a tackle).</summary>
+		public bool Buttons;
 
 		public MatchRunner(Action<string> p_print)
 		{
@@ -60,9 +66,33 @@ namespace Host
 				EngineHost.SetKey(KeyCode.Space, true);
 				m_keyHeld = true;
 			}
+			if (Buttons)
+			{
+				PressButtons();
+			}
 			if (p_game.MobileInGameInstructions.gameObject.activeSelf)
 			{
 				p_game.MobileInGameInstructions.SendMessage("OnClick");
+			}
+		}
+
+		private void PressButtons()
+		{
+			GameObject joystick = InputController.Instance.MobileJoystick.gameObject;
+			switch (++m_frame % 60)
+			{
+				case 0:
+					joystick.SendMessage("OnButton1Press", SendMessageOptions.DontRequireReceiver);
+					break;
+				case 1:
+					joystick.SendMessage("OnButton1Release", SendMessageOptions.DontRequireReceiver);
+					break;
+				case 10:
+					joystick.SendMessage("OnButton0Press", SendMessageOptions.DontRequireReceiver);
+					break;
+				case 55:
+					joystick.SendMessage("OnButton0Release", SendMessageOptions.DontRequireReceiver);
+					break;
 			}
 		}
 

@@ -23,6 +23,23 @@ namespace Host
 			Object.DontDestroyOnLoad(fsmMaster);
 			new GameObject("NetworkManager").AddComponent<NetworkManager>();
 			new GameObject("GameFlowController").AddComponent<GameFlowController>();
+			Kit.Go("UI Camera").AddComponent<UICamera>();
+			Achievements();
+		}
+
+		/// <summary>The achievements (one condition an object) and the leaderboard statistics.</summary>
+		private static void Achievements()
+		{
+			GameObject go = Kit.Inactive("Achievements");
+			go.AddComponent<AchievementController>().AchievementPopup = Resources.Load<GameObject>("UI/AchievementPopup");
+			go.AddComponent<LeaderBoardController>();
+			System.Type[] conditions = { typeof(CopatoonLegend), typeof(HatTricker), typeof(IAmNumberOne), typeof(ItsDangerousToGoAlone), typeof(KeeperOfDistance),
+				typeof(StarvingForGoals), typeof(TheBallIsMine), typeof(TheresNoPressure), typeof(WeAreTheChampionsMobile), typeof(WeAreTheChampionsWeb) };
+			foreach (System.Type condition in conditions)
+			{
+				Kit.Go(condition.Name, go.transform).AddComponent(condition);
+			}
+			go.SetActive(true);
 		}
 
 		/// <summary>"loading": holds the screen, then GameFlowController loads the next level.</summary>

@@ -18,6 +18,8 @@ namespace Host
 		private int m_frames;
 		private int m_step;
 		private bool m_cupOver;
+		private int m_achievements = -1;
+		private bool m_saved;
 
 		public MenuRunner(Action<string> p_print, GameMapper.TeamName p_team, GameMapper.CharacterName p_captain, GameMapper.CountryName p_country)
 		{
@@ -26,6 +28,11 @@ namespace Host
 			m_team = p_team;
 			m_captain = p_captain;
 			m_country = p_country;
+		}
+
+		public MatchRunner Match
+		{
+			get { return m_match; }
 		}
 
 		/// <summary>The cup is over and the title screen is back.</summary>
@@ -46,7 +53,12 @@ namespace Host
 			{
 				m_scene = Application.loadedLevelName;
 				m_print("scene: " + m_scene);
+				if (m_scene == MenuScenes.Login)
+				{
+					m_print("profile loaded: " + Statistics());
+				}
 			}
+			Profile();
 			GameObject accept = GameObject.Find("AcceptButton");
 			if (accept != null)
 			{
@@ -69,6 +81,38 @@ namespace Host
 				Act(screen);
 				m_step++;
 			}
+		}
+
+		/// <summary>Prints the achievements as they unlock, and the profile saved at a match's end.</summary>
+		private void Profile()
+		{
+			if (GameFlowController.Instance == null)
+			{
+				return;
+			}
+			GameProfile profile = GameProfileController.Instance.Data;
+			if (m_achievements >= 0)
+			{
+				foreach (Achievement achievement in Enum.GetValues(typeof(Achievement)))
+				{
+					if ((profile.Achievements & (int)achievement) != 0 && (m_achievements & (int)achievement) == 0)
+					{
+						m_print("achievement unlocked: " + achievement);
+					}
+				}
+			}
+			m_achievements = profile.Achievements;
+			if (m_match.Finished && !m_saved)
+			{
+				m_print("profile saved: " + Statistics());
+			}
+			m_saved = m_match.Finished;
+		}
+
+		private static string Statistics()
+		{
+			GameProfile profile = GameProfileController.Instance.Data;
+			return "rank points " + profile.RankPoints + ", goals " + profile.RankGoals + ", tackles " + profile.RankTackles + ", achievements " + (Achievement)profile.Achievements;
 		}
 
 		/// <summary>The screen that is shown alone and done coming in, or null.</summary>

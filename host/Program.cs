@@ -83,6 +83,7 @@ namespace Host
 			Scenes.Install();
 			EngineHost.LoadScene(MenuScenes.Preload);
 			MenuRunner runner = new MenuRunner(Console.WriteLine, team, captain, country);
+			runner.Match.Buttons = p_options.Has("--buttons");
 			runner.PlayToEnd();
 			EngineHost.Quit();
 			return runner.Done ? 0 : 1;

@@ -366,8 +366,16 @@ public class CNProfileController : MonoBehaviour
 		m_waitingJSToAnswer = true;
 		m_jsRequestTime = JS_TIMEOUT_DELAY;
 				
-		// Answers are only sent synchronously when the simulation flag is set. Otherwise the
-		// answer must arrive by SendMessage to the named callback, or else through the timeout.
+		// The page gets the request, this object's name and the callback to answer by SendMessage,
+		// then the request's parameters. Answers are only sent synchronously when the simulation flag
+		// is set. Otherwise the answer must arrive by SendMessage to the named callback, or else
+		// through the timeout.
+		object[] args = new object[3 + p_params.Length];
+		args[0] = request;
+		args[1] = gameObject.name;
+		args[2] = callback;
+		p_params.CopyTo(args, 3);
+		Application.ExternalCall(JS_REQUEST_METHOD, args);
 		if (SimulateJSSuccessfulResponse)
 		{
 			DebugLog ("SimulatingRequest");

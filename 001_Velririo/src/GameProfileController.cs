@@ -123,9 +123,16 @@ public class GameProfileController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A profile loaded from the profile service (a logged-in player) is saved there too.
+    /// </summary>
     public void SaveProfile()
     {
         SaveProfileLocal();
+        if (CNProfileController.ProfileLoaded)
+        {
+            SaveProfileCloud();
+        }
     }
 
     public void SaveProfileLocal()
@@ -140,6 +147,7 @@ public class GameProfileController : MonoBehaviour
 
     public void SaveProfileCloud()
     {
+        CNProfileController.Instance.SaveUserInformation(false);
     }
 
     void Awake()

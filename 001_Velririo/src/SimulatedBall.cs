@@ -341,7 +341,6 @@ public class SimulatedBall : MonoBehaviour
       {
         goalScored = true;
       }
-      break;
     }
 
     return trajectories;

@@ -1,0 +1,279 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Host;
+using LitJson;
+using Services;
+using UnityEngine;
+using Xunit;
+
+namespace Velririo.Tests
+{
+	public class ProfileTests : MenuTest
+	{
+		private static GameProfile Profile
+		{
+			get { return GameProfileController.Instance.Data; }
+		}
+
+		private static bool Unlocked(Achievement p_achievement)
+		{
+			return (Profile.Achievements & (int)p_achievement) != 0;
+		}
+
+		/// <summary>The persistent controllers with the achievements, and the local profile loaded.</summary>
+		private void Persistent()
+		{
+			Scenes.Install();
+			MatchScenes.BuildPersistent();
+			GameProfileController.Instance.LoadProfileLocal();
+			Frames(1);
+		}
+
+		[Fact]
+		public void TheProfileIsSavedInPlayerPrefsAndLoadedBackAtTheNextStart()
+		{
+			Persistent();
+			Profile.RankPoints = 7;
+			Profile.CaptainsCompleted[3] = true;
+			GameProfileController.Instance.SaveProfile();
+			string saved = PlayerPrefs.GetString("GameProfile");
+			Assert.Equal(7, (int)JsonMapper.ToObject(saved)["RankPoints"]);
+
+			GameProfile before = Profile;
+			string folder = EngineHost.PersistentDataPath;
+			EngineHost.Reset();
+			EngineHost.PersistentDataPath = folder;
+			before.RankPoints = 0;
+			Persistent();
+			Assert.Equal(7, Profile.RankPoints);
+			Assert.True(Profile.CaptainsCompleted[3]);
+
+			PlayerPrefs.SetString("GameProfile", "{not json");
+			GameProfileController.Instance.LoadProfileLocal();
+			Assert.Equal(0, Profile.RankPoints);
+			Assert.Equal(0, (int)JsonMapper.ToObject(PlayerPrefs.GetString("GameProfile"))["RankPoints"]);
+		}
+
+		[Fact]
+		public void AMatchCountsRankStatisticsSavesTheProfileAndSendsTheScoreToThePage()
+		{
+			StartMatch("Playing", 2f);
+			Game.ScoreGoal(Game.RightGoal);
+			Runner.PlayToEnd();
+
+			Assert.Equal(3, Profile.RankPoints);
+			Assert.Equal(1, Profile.RankGoals);
+			Assert.Equal(3, (int)JsonMapper.ToObject(PlayerPrefs.GetString("GameProfile"))["RankPoints"]);
+			Assert.Contains(WebPage.Calls, c => c.Function == "TopScoresModuleComm.onScore" && (int)c.Args[0] == 3);
+
+			GameEventController.FireEvent(GameEventType.MatchLost);
+			GameEventController.FireEvent(GameEventType.TackleOponent);
+			Assert.Equal(4, Profile.RankPoints);
+			Assert.Equal(1, Profile.RankTackles);
+		}
+
+		[Fact]
+		public void CountedAchievementsUnlockAtTheirThresholdAndAreKeptReportedAndShown()
+		{
+			Persistent();
+			Profile.MatchesWonMultiplayer = 49;
+			Profile.MultiplayerMatchesWonByGoldenGoal = 9;
+			GameEventController.FireEvent(GameEventType.MatchWon);
+			Assert.False(Unlocked(Achievement.CopatoonLegend));
+			Assert.False(Unlocked(Achievement.TheresNoPressure));
+			Profile.MatchesWonMultiplayer = 50;
+			Profile.MultiplayerMatchesWonByGoldenGoal = 10;
+			GameEventController.FireEvent(GameEventType.MatchWon);
+			Assert.True(Unlocked(Achievement.CopatoonLegend));
+			Assert.True(Unlocked(Achievement.TheresNoPressure));
+
+			Profile.GoalsScoredMultiplayer = 99;
+			Profile.GoalsScoredWithMinionsInMultiplayer = 24;
+			GameEventController.FireEvent(GameEventType.GoalScored, new object[] { null });
+			Assert.False(Unlocked(Achievement.StarvingForGoals));
+			Assert.False(Unlocked(Achievement.ItsDangerousToGoAlone));
+			Profile.GoalsScoredMultiplayer = 100;
+			Profile.GoalsScoredWithMinionsInMultiplayer = 25;
+			GameEventController.FireEvent(GameEventType.GoalScored, new object[] { null });
+			Assert.True(Unlocked(Achievement.StarvingForGoals));
+			Assert.True(Unlocked(Achievement.ItsDangerousToGoAlone));
+
+			Profile.TacklesHitInMultiplayer = 99;
+			GameEventController.FireEvent(GameEventType.TackleOponent);
+			Assert.False(Unlocked(Achievement.TheBallIsMine));
+			Profile.TacklesHitInMultiplayer = 100;
+			GameEventController.FireEvent(GameEventType.TackleOponent);
+			Assert.True(Unlocked(Achievement.TheBallIsMine));
+
+			Assert.Equal((int)(Achievement.CopatoonLegend | Achievement.TheresNoPressure | Achievement.StarvingForGoals | Achievement.ItsDangerousToGoAlone | Achievement.TheBallIsMine),
+				(int)JsonMapper.ToObject(PlayerPrefs.GetString("GameProfile"))["Achievements"]);
+			Assert.Contains(WebPage.Calls, c => c.Function == "AchievementUnityComm.doSendStat" && (string)c.Args[0] == "204,1");
+			Frames(10);
+			GameObject popup = GameObject.Find("AchievementPopup(Clone)");
+			Assert.Equal("copatoonlegend", popup.transform.Find("window/badge").GetComponent<UISprite>().spriteName);
+			Assert.Equal("Legend", popup.transform.Find("window/Label").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
+		public void EventAchievementsUnlockOnTheirEventOnly()
+		{
+			Persistent();
+			GameEventController.FireEvent(GameEventType.MatchWon);
+			Assert.False(Unlocked(Achievement.KeeperOfDistance));
+			Assert.False(Unlocked(Achievement.IAmNumberOne));
+			GameEventController.FireEvent(GameEventType.PerfectMatchWon);
+			GameEventController.FireEvent(GameEventType.FinishSinglePlayerMode);
+			Assert.True(Unlocked(Achievement.KeeperOfDistance));
+			Assert.True(Unlocked(Achievement.IAmNumberOne));
+		}
+
+		[Fact]
+		public void TheChampionsBadgeNeedsEveryCaptainOnMobileAndTheWebBadgeStaysOff()
+		{
+			Persistent();
+			for (int captain = 1; captain < 7; captain++)
+			{
+				Profile.CaptainsCompleted[captain] = true;
+			}
+			GameEventController.FireEvent(GameEventType.FinishSinglePlayerMode);
+			Assert.False(Unlocked(Achievement.WeAreTheChampionsMobile));
+			Assert.False(Unlocked(Achievement.WeAreTheChampionsWeb));
+
+			Profile.CaptainsCompleted[7] = true;
+			GameEventController.FireEvent(GameEventType.FinishSinglePlayerMode);
+			Assert.True(Unlocked(Achievement.WeAreTheChampionsMobile));
+			Assert.False(Unlocked(Achievement.WeAreTheChampionsWeb));
+		}
+
+		[Fact]
+		public void HatTrickerNeedsThreeCaptainGoalsInOneMatch()
+		{
+			StartMatch();
+			TeamPlayer captain = Game.LeftTeam.Captain;
+			GameEventController.FireEvent(GameEventType.GoalScored, captain);
+			GameEventController.FireEvent(GameEventType.GoalScored, captain);
+			GameEventController.FireEvent(GameEventType.GoalScored, Game.LeftTeam.Minion1);
+			GameEventController.FireEvent(GameEventType.MatchFinished);
+			GameEventController.FireEvent(GameEventType.GoalScored, captain);
+			Assert.False(Unlocked(Achievement.HatTricker));
+			GameEventController.FireEvent(GameEventType.GoalScored, captain);
+			GameEventController.FireEvent(GameEventType.GoalScored, captain);
+			Assert.True(Unlocked(Achievement.HatTricker));
+		}
+
+		/// <summary>The page's login state is static in the game; each test starts logged out.</summary>
+		private static void LoggedOut()
+		{
+			typeof(CNProfileController).GetField("m_logged", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			CNProfileController.TEGid = null;
+			CNProfileController.AUTHid = null;
+			CNProfileController.AUTHPass = null;
+			CNProfileController.ProfileLoaded = false;
+			CNProfileLoader.ProfileVersion = 0;
+			WebPage.Calls.Clear();
+			WebPage.OnCall = null;
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		private void BootToLogin()
+		{
+			Singleton<GameConfiguration>.Instance.LoadFromXml("<server-configuration><skip-login>false</skip-login></server-configuration>");
+			System.IO.File.Create(System.IO.Path.Combine(Application.persistentDataPath, "TermsAccepted")).Close();
+			Scenes.Install();
+			EngineHost.LoadScene(MenuScenes.Preload);
+			for (int i = 0; i < 500 && Application.loadedLevelName != MenuScenes.Login; i++)
+			{
+				Frames(1);
+			}
+		}
+
+		public override void Dispose()
+		{
+			LoggedOut();
+			Singleton<GameConfiguration>.Instance.LoadFromXml("<server-configuration><skip-login>true</skip-login><server-base-address></server-base-address></server-configuration>");
+			base.Dispose();
+		}
+
+		[Fact]
+		public void ThePageLogsInAndTheCloudProfileIsLoadedAndSavedBack()
+		{
+			LoggedOut();
+			using (ProfileService service = new ProfileService(FreePort()))
+			{
+				service.Store("{\"RankPoints\": 42, \"ReportedAge\": 30, \"CaptainsCompleted\": [false, true]}", 3);
+				Singleton<GameConfiguration>.Instance.LoadFromXml("<server-configuration><server-base-address>" + service.Url + "</server-base-address></server-configuration>");
+				Dictionary<string, string> answers = new Dictionary<string, string>
+				{
+					{ "isLoggedIn", "LOGGED" }, { "checkAuthorization", "AUTHORIZED" },
+					{ "TEGid", "TEGid=player1" }, { "authid", "authid=a1" }, { "authpass", "authpass=p1" },
+				};
+				WebPage.OnCall = delegate(WebPage.PageCall p_call)
+				{
+					if (p_call.Function == "UnityRequest")
+					{
+						string key = (string)p_call.Args[0] == "readCookie" ? (string)p_call.Args[3] : (string)p_call.Args[0];
+						WebPage.SendMessage((string)p_call.Args[1], (string)p_call.Args[2], answers[key]);
+					}
+				};
+				BootToLogin();
+				GameObject.Find("LoginButton").SendMessage("OnClick");
+				for (int i = 0; i < 2000 && !CNProfileController.ProfileLoaded; i++)
+				{
+					Frames(1);
+					System.Threading.Thread.Sleep(1);
+				}
+				WaitFor<MenuScreenController>();
+
+				Assert.Contains(WebPage.Calls, c => c.Function == "AchievementModule.onOpenWindow");
+				Assert.True(CNProfileController.IsLogged);
+				Assert.Equal(42, Profile.RankPoints);
+				Assert.Equal(3, CNProfileLoader.ProfileVersion);
+
+				Profile.RankPoints = 43;
+				GameProfileController.Instance.SaveProfile();
+				for (int i = 0; i < 500 && CNProfileLoader.ProfileVersion != 4; i++)
+				{
+					Frames(1);
+					System.Threading.Thread.Sleep(1);
+				}
+				Assert.Equal(4, service.Version);
+				Assert.Equal(43, (int)JsonMapper.ToObject(service.Profile)["RankPoints"]);
+			}
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void AFailedOrMissingPageAnswerLeavesTheGuestProfile(bool p_pageAnswers)
+		{
+			LoggedOut();
+			if (p_pageAnswers)
+			{
+				WebPage.OnCall = delegate(WebPage.PageCall p_call)
+				{
+					if (p_call.Function == "UnityRequest")
+					{
+						WebPage.SendMessage((string)p_call.Args[1], (string)p_call.Args[2], "LOG_FAILED");
+					}
+				};
+			}
+			BootToLogin();
+			GameObject.Find("LoginButton").SendMessage("OnClick");
+			WaitFor<MenuScreenController>();
+
+			Assert.False(CNProfileController.IsLogged);
+			Assert.Equal(21, Profile.ReportedAge);
+			Assert.True(Profile.UnlockMultiplayer);
+		}
+	}
+}
