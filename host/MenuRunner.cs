@@ -56,6 +56,7 @@ namespace Host
 				if (m_scene == MenuScenes.Login)
 				{
 					m_print("profile loaded: " + Statistics());
+					m_achievements = GameProfileController.Instance.Data.Achievements;
 				}
 			}
 			Profile();
@@ -86,19 +87,16 @@ namespace Host
 		/// <summary>Prints the achievements as they unlock, and the profile saved at a match's end.</summary>
 		private void Profile()
 		{
-			if (GameFlowController.Instance == null)
+			if (m_achievements < 0)
 			{
 				return;
 			}
 			GameProfile profile = GameProfileController.Instance.Data;
-			if (m_achievements >= 0)
+			foreach (Achievement achievement in Enum.GetValues(typeof(Achievement)))
 			{
-				foreach (Achievement achievement in Enum.GetValues(typeof(Achievement)))
+				if ((profile.Achievements & (int)achievement) != 0 && (m_achievements & (int)achievement) == 0)
 				{
-					if ((profile.Achievements & (int)achievement) != 0 && (m_achievements & (int)achievement) == 0)
-					{
-						m_print("achievement unlocked: " + achievement);
-					}
+					m_print("achievement unlocked: " + achievement);
 				}
 			}
 			m_achievements = profile.Achievements;
