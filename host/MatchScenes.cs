@@ -7,6 +7,10 @@ namespace Host
 {
 	public static class MatchScenes
 	{
+		/// <summary>The game server's director address (host:port) the online mode points the game at;
+		/// null keeps the game's own setting.</summary>
+		public static string Director;
+
 		/// <summary>The controllers that live through every scene (they keep themselves on load).</summary>
 		public static void BuildPersistent()
 		{
@@ -22,6 +26,16 @@ namespace Host
 			GameObject fsmMaster = Kit.Configured<FsmMaster>("FsmMaster", "Settings/FsmMaster").gameObject;
 			Object.DontDestroyOnLoad(fsmMaster);
 			new GameObject("NetworkManager").AddComponent<NetworkManager>();
+			new GameObject("TimeManager").AddComponent<TimeManager>();
+			new GameObject("NetworkTeamUpdate").AddComponent<NetworkTeamUpdate>();
+			GameObject connection = Kit.Inactive("SmartFoxConnection");
+			SmartFoxConnection smartFox = connection.AddComponent<SmartFoxConnection>();
+			if (Director != null)
+			{
+				smartFox.DirectorServerAdress = Director;
+				smartFox.RegionsServerAdress = Director + "/papi-sss/v2/config/sss";
+			}
+			connection.SetActive(true);
 			new GameObject("GameFlowController").AddComponent<GameFlowController>();
 			Kit.Go("UI Camera").AddComponent<UICamera>();
 			Achievements();

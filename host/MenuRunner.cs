@@ -30,6 +30,9 @@ namespace Host
 			m_country = p_country;
 		}
 
+		/// <summary>Online: the multiplayer button, the age gate, matchmaking, and real-time frames.</summary>
+		public bool Online;
+
 		public MatchRunner Match
 		{
 			get { return m_match; }
@@ -40,9 +43,15 @@ namespace Host
 
 		public void PlayToEnd(int p_maxFrames = 200000)
 		{
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 			for (int i = 0; i < p_maxFrames && !Done; i++)
 			{
 				Frame();
+				int ahead = (int)(i * Program.FrameTime * 1000 - clock.ElapsedMilliseconds);
+				if (Online && ahead > 0)
+				{
+					System.Threading.Thread.Sleep(ahead);
+				}
 			}
 		}
 
@@ -139,8 +148,13 @@ namespace Host
 				Done = m_cupOver;
 				if (!Done)
 				{
-					Click(p_screen, "SinglePlayer");
+					Click(p_screen, Online ? "Multiplayer" : "SinglePlayer");
 				}
+			}
+			else if (p_screen is MultiplayerAgeScreenController)
+			{
+				MultiplayerAgeScreenController age = (MultiplayerAgeScreenController)p_screen;
+				Click(p_screen, age.AgeLabel.text == "18" ? "Confirm" : "Increase");
 			}
 			else if (p_screen is CountrySelectionScreenController)
 			{
@@ -168,11 +182,21 @@ namespace Host
 			}
 			else if (p_screen is VictoryScreenController && m_step == 0)
 			{
-				Click(p_screen, "SinglePlayer/Next");
+				m_cupOver = Online;
+				Click(p_screen, Online ? "Multiplayer/MainMenu" : "SinglePlayer/Next");
+			}
+			else if (p_screen is PopUpScreenController && m_step == 0)
+			{
+				m_print("message: " + ((PopUpScreenController)p_screen).MessageLabel.text);
+				m_cupOver = true;
+				Click(p_screen, "Confirm");
 			}
 			else if ((p_screen is DefeatScreenController || p_screen is CupVictoryScreenController) && m_step == 0)
 			{
-				m_print(p_screen is DefeatScreenController ? "the cup is lost" : "the cup is won");
+				if (!Online)
+				{
+					m_print(p_screen is DefeatScreenController ? "the cup is lost" : "the cup is won");
+				}
 				m_cupOver = true;
 				Click(p_screen, "MainMenu");
 			}

@@ -30,7 +30,9 @@ namespace Host
 					RunPrototype(options);
 					return 0;
 				case "match":
-					return RunMatch(options);
+					return RunMatch(options, false);
+				case "online":
+					return RunMatch(options, true);
 				default:
 					Console.Error.WriteLine("unknown mode " + p_args[0]);
 					return 2;
@@ -71,9 +73,11 @@ namespace Host
 		}
 
 		/// <summary>The single-player cup: the boot scenes, the menus where the player picks country, team and
-		/// captain, and the cup's matches one after another until the cup is won or lost.</summary>
-		private static int RunMatch(Options p_options)
+		/// captain, and the cup's matches one after another until the cup is won or lost. Online: the same
+		/// menus to matchmaking, one match against the player the game server pairs, in real time.</summary>
+		private static int RunMatch(Options p_options, bool p_online)
 		{
+			MatchScenes.Director = p_options.Get("--director", null);
 			EngineHost.PersistentDataPath = p_options.Get("--data", EngineHost.PersistentDataPath);
 			UnityEngine.Random.seed = int.Parse(p_options.Get("--seed", "1"), CultureInfo.InvariantCulture);
 			GameMapper.TeamName team = (GameMapper.TeamName)Enum.Parse(typeof(GameMapper.TeamName), p_options.Get("--team", "Ben10"), true);
@@ -84,6 +88,7 @@ namespace Host
 			EngineHost.LoadScene(MenuScenes.Preload);
 			MenuRunner runner = new MenuRunner(Console.WriteLine, team, captain, country);
 			runner.Match.Buttons = p_options.Has("--buttons");
+			runner.Online = p_online;
 			runner.PlayToEnd();
 			EngineHost.Quit();
 			return runner.Done ? 0 : 1;

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The match clock: counts play time while started, tells when the ending warning starts and when
-/// time is up, and shows the time left as m:ss.
+/// time is up, and shows the time left as m:ss. In an online match the server's clock sets the time
+/// played.
 /// </summary>
 public class Clock : MonoBehaviour
 {
@@ -48,6 +49,27 @@ public class Clock : MonoBehaviour
 	{
 		int seconds = Mathf.CeilToInt(Mathf.Max(0f, m_duration - m_elapsed));
 		return (seconds / 60) + ":" + (seconds % 60).ToString("00");
+	}
+
+	void Start()
+	{
+		if (NetworkManager.Instance != null)
+		{
+			NetworkManager.Instance.onGameClockResponse += OnGameClock;
+		}
+	}
+
+	void OnDestroy()
+	{
+		if (NetworkManager.Instance != null)
+		{
+			NetworkManager.Instance.onGameClockResponse -= OnGameClock;
+		}
+	}
+
+	private void OnGameClock(long p_gameTime)
+	{
+		m_elapsed = p_gameTime / 1000f;
 	}
 
 	void Update()

@@ -63,6 +63,7 @@ public class SmartFoxConnection : MonoBehaviour
 	}
 	
 	public string DirectorServerAdress = "www.games.example/games-director";
+	public string RegionsServerAdress = "www.games.example/papi-sss/v2/config/sss";
 	
 	private int m_maxLatency = 999;
 	
@@ -439,7 +440,7 @@ public class SmartFoxConnection : MonoBehaviour
 	
 	private IEnumerator GetLiveRegions()
 	{	
-		string regions_url = "http://www.games.example/papi-sss/v2/config/sss";
+		string regions_url = "http://" + RegionsServerAdress;
 		 
 		WWW download = new WWW(regions_url);
 		

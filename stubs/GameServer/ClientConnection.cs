@@ -16,6 +16,7 @@ namespace GameServer
 		public int UserId;
 		public string Name;
 		public int Country;
+		public ISFSObject Choice; // the country, team and captain sent with findMatch
 		public GameRoom Room;
 		public int PlayerIndex; // 0 = player one (left team), 1 = player two (right team)
 

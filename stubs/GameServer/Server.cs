@@ -240,7 +240,7 @@ namespace GameServer
 					SendExtension(client, "scoresResponse", ScoresParams(), client.Room);
 					return;
 				case "findMatch":
-					FindMatch(client, parameters.GetInt("country"));
+					FindMatch(client, parameters);
 					return;
 			}
 
@@ -295,13 +295,15 @@ namespace GameServer
 			return result;
 		}
 
-		private void FindMatch(ClientConnection client, int country)
+		private void FindMatch(ClientConnection client, ISFSObject choice)
 		{
 			if (client.Room != null || m_queue.Contains(client))
 			{
 				return;
 			}
+			int country = choice.GetInt("country");
 			client.Country = country;
+			client.Choice = choice;
 			m_queue.Add(client);
 			Print("queued: " + client + " (country " + country + ")");
 			if (m_queue.Count < 2)
@@ -327,6 +329,8 @@ namespace GameServer
 
 			for (int i = 0; i < 2; i++)
 			{
+				// Each player learns the opponent's country, team and captain first.
+				SendExtension(room.Players[i], "matchFound", room.Players[1 - i].Choice, null);
 				SFSObject join = WireCodec.NewMessage(WireCodec.RoomJoin);
 				join.PutInt(WireCodec.Room, room.Id);
 				join.PutUtfString(WireCodec.RoomName, room.Name);
