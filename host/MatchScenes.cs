@@ -39,6 +39,9 @@ namespace Host
 			new GameObject("GameFlowController").AddComponent<GameFlowController>();
 			Kit.Go("UI Camera").AddComponent<UICamera>();
 			Achievements();
+			GameObject voiceOver = Kit.Inactive("VoiceOverController");
+			voiceOver.AddComponent<VoiceOverController>().AvailableLanguages = new System.Collections.Generic.List<string> { "English", "Portuguese" };
+			voiceOver.SetActive(true);
 		}
 
 		/// <summary>The achievements (one condition an object) and the leaderboard statistics.</summary>
@@ -113,7 +116,14 @@ namespace Host
 			game.PauseMenuMobile = Kit.Inactive("PauseMenuMobile");
 
 			UIHUDController hud = Hud();
+			Options(hud, game);
 			Cutscenes(hud, camera);
+			GameObject crowd = Kit.Inactive("Crowd");
+			crowd.AddComponent<AudioSource>().loop = true;
+			SoundSettingsFromTable crowdSound = crowd.AddComponent<SoundSettingsFromTable>();
+			crowdSound.KeyInTable = "crowd_loop";
+			crowdSound.AutoAddVolumeControl = true;
+			crowd.SetActive(true);
 			MenuScenes.BuildGameplayScreens();
 			controllerObject.SetActive(true);
 			Input();
@@ -162,6 +172,24 @@ namespace Host
 			hud.LeftTeamElements = new UIController.TeamUIElements();
 			hud.RightTeamElements = new UIController.TeamUIElements();
 			return hud;
+		}
+
+		/// <summary>The in-match options: pause (with the controls shown), mute, and exit with its confirmation.</summary>
+		private static void Options(UIHUDController p_hud, GameController p_game)
+		{
+			GameObject go = p_hud.MenuMobile;
+			WebOptionsComponent options = go.AddComponent<WebOptionsComponent>();
+			options.PauseButton = Kit.Button(go.transform, "Pause", go, "HandlePause");
+			Kit.Button(go.transform, "Mute", go, "HandleMute");
+			Kit.Button(go.transform, "Exit", go, "HandleRequestExit");
+			Kit.Set(options, "m_instructions", p_game.InGameInstructions);
+			Kit.Set(options, "m_icon", Kit.Sprite(go.transform, "PauseIcon"));
+			GameObject exit = Kit.Inactive("ExitConfirmation", go.transform);
+			options.ExitConfirmation = exit.AddComponent<ExitGameConfirmation>();
+			Kit.Set(options.ExitConfirmation, "m_callIn", Kit.CallAnimation("CallIn", exit.transform, "exit_in", 0.25f));
+			Kit.Set(options.ExitConfirmation, "m_callOut", Kit.CallAnimation("CallOut", exit.transform, "exit_out", 0.25f));
+			Kit.Button(exit.transform, "Confirm", exit, "ConfirmHandler");
+			Kit.Button(exit.transform, "Cancel", exit, "CancelHandler");
 		}
 
 		private static void Cutscenes(UIHUDController p_hud, GameObject p_camera)

@@ -19,6 +19,8 @@ namespace Host
 		private int m_step;
 		private bool m_cupOver;
 		private int m_achievements = -1;
+		private readonly System.Collections.Generic.HashSet<string> m_playing = new System.Collections.Generic.HashSet<string>();
+		private string m_song;
 		private bool m_saved;
 
 		public MenuRunner(Action<string> p_print, GameMapper.TeamName p_team, GameMapper.CharacterName p_captain, GameMapper.CountryName p_country)
@@ -69,6 +71,7 @@ namespace Host
 				}
 			}
 			Profile();
+			Sounds();
 			GameObject accept = GameObject.Find("AcceptButton");
 			if (accept != null)
 			{
@@ -90,6 +93,37 @@ namespace Host
 			{
 				Act(screen);
 				m_step++;
+			}
+		}
+
+		/// <summary>Prints each sound group (effects, voice-overs) as it starts to play, and the music.</summary>
+		private void Sounds()
+		{
+			MasterAudio master = MasterAudio.Instance;
+			if (master == null)
+			{
+				return;
+			}
+			foreach (MasterAudioGroup group in master.GetComponentsInChildren<MasterAudioGroup>())
+			{
+				bool playing = false;
+				foreach (SoundGroupVariation variation in group.groupVariations)
+				{
+					playing |= variation.audio.isPlaying;
+				}
+				if (playing && m_playing.Add(group.name))
+				{
+					m_print("sound: " + group.name);
+				}
+				else if (!playing)
+				{
+					m_playing.Remove(group.name);
+				}
+			}
+			if (master.CurrentSongName != m_song)
+			{
+				m_song = master.CurrentSongName;
+				m_print("music: " + (m_song ?? "stopped"));
 			}
 		}
 

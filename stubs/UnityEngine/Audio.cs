@@ -17,6 +17,7 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
+		public bool playOnAwake = true;
 		public float minDistance = 1f;
 		private bool m_playing;
 		private float m_time;

@@ -120,6 +120,14 @@ namespace UnityEngine
 					behaviour.Activate();
 				}
 			}
+			// Sources that play on awake start once the scripts have woken (and set their clips).
+			foreach (AudioSource source in GetComponents<AudioSource>())
+			{
+				if (source.playOnAwake && source.enabled && IsLive)
+				{
+					source.Play();
+				}
+			}
 		}
 
 		internal void OnBecameDead()
