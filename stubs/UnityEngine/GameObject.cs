@@ -79,6 +79,12 @@ namespace UnityEngine
 			{
 				return;
 			}
+			ChangeLiveState(delegate { m_activeSelf = p_value; });
+		}
+
+		/// <summary>Makes a change to this object's subtree and wakes or stops the objects whose live state it turned.</summary>
+		internal void ChangeLiveState(System.Action p_change)
+		{
 			List<GameObject> subtree = new List<GameObject>();
 			CollectSubtree(subtree);
 			List<bool> wasLive = new List<bool>();
@@ -86,7 +92,7 @@ namespace UnityEngine
 			{
 				wasLive.Add(go.IsLive);
 			}
-			m_activeSelf = p_value;
+			p_change();
 			for (int i = 0; i < subtree.Count; i++)
 			{
 				bool live = subtree[i].IsLive;

@@ -60,41 +60,25 @@ namespace UnityEngine
 			Vector3 worldPosition = position;
 			Quaternion worldRotation = rotation;
 			Vector3 worldScale = lossyScale;
-			List<GameObject> subtree = new List<GameObject>();
-			gameObject.CollectSubtree(subtree);
-			List<bool> wasLive = new List<bool>();
-			foreach (GameObject go in subtree)
+			gameObject.ChangeLiveState(delegate
 			{
-				wasLive.Add(go.IsLive);
-			}
-			if (m_parent != null)
-			{
-				m_parent.m_children.Remove(this);
-			}
-			m_parent = p_parent;
-			if (p_parent != null)
-			{
-				p_parent.m_children.Add(this);
-			}
-			if (p_worldPositionStays)
-			{
-				position = worldPosition;
-				rotation = worldRotation;
-				Vector3 parentScale = p_parent == null ? Vector3.one : p_parent.lossyScale;
-				m_localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
-			}
-			for (int i = 0; i < subtree.Count; i++)
-			{
-				bool live = subtree[i].IsLive;
-				if (live && !wasLive[i])
+				if (m_parent != null)
 				{
-					subtree[i].OnBecameLive();
+					m_parent.m_children.Remove(this);
 				}
-				else if (!live && wasLive[i])
+				m_parent = p_parent;
+				if (p_parent != null)
 				{
-					subtree[i].OnBecameDead();
+					p_parent.m_children.Add(this);
 				}
-			}
+				if (p_worldPositionStays)
+				{
+					position = worldPosition;
+					rotation = worldRotation;
+					Vector3 parentScale = p_parent == null ? Vector3.one : p_parent.lossyScale;
+					m_localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
+				}
+			});
 		}
 
 		/// <summary>Parents without keeping the world position, as objects are built from prefabs.</summary>
