@@ -1,5 +1,6 @@
 // The host's part for the match: the persistent controllers the first scene holds, the "loading" scene
 // and the "gameplay" scene, built with their inspector fields from the Resources data.
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -59,9 +60,13 @@ namespace Host
 			go.SetActive(true);
 		}
 
-		/// <summary>"loading": holds the screen, then GameFlowController loads the next level.</summary>
+		/// <summary>"loading": holds the screen (its pixel camera and spinner), then GameFlowController loads the next level.</summary>
 		public static void BuildLoading()
 		{
+			Kit.Go("LoadingCamera").AddComponent<ScreenCamera>();
+			Rotator spinner = Kit.Go("LoadingSpinner").AddComponent<Rotator>();
+			spinner.Axis = Vector3.forward;
+			spinner.IgnoreTimeScale = true;
 			Kit.Inactive("LoadingController").AddComponent<LoadingController>().gameObject.SetActive(true);
 		}
 
@@ -106,11 +111,7 @@ namespace Host
 			game.SelectedOpponentGizmo = Gizmo("SelectedOpponentGizmo");
 			game.BallOwnerGizmo = Kit.Go("BallOwnerGizmo").AddComponent<OverheadFeedbackController>();
 			game.EndGameWarning = Kit.CallAnimation("EndGameWarning", null, "warning", 1f);
-			game.AdvertisingController = Kit.Inactive("AdvertisingController").AddComponent<AdvertisingController>();
-			game.AdvertisingController.FieldAdvertising = new MeshRenderer[0];
-			game.AdvertisingController.LoadAdvertising = new UITexture[0];
-			game.AdvertisingController.FadeAdvertising = new MeshRenderer[0];
-			game.AdvertisingController.gameObject.SetActive(true);
+			game.AdvertisingController = Advertising();
 			game.InGameInstructions = Kit.Inactive("InGameInstructions").AddComponent<InstructionsController>();
 			game.MobileInGameInstructions = Kit.Inactive("MobileInstructions").AddComponent<MobileInstructions>();
 			game.PauseMenuMobile = Kit.Inactive("PauseMenuMobile");
@@ -174,7 +175,31 @@ namespace Host
 			return hud;
 		}
 
-		/// <summary>The in-match options: pause (with the controls shown), mute, and exit with its confirmation.</summary>
+		/// <summary>The sponsor boards: two on the pitch sharing their material, one that fades after the intro, and the
+		/// loading screen's picture.</summary>
+		private static AdvertisingController Advertising()
+		{
+			AdvertisingController ads = Kit.Inactive("AdvertisingController").AddComponent<AdvertisingController>();
+			EngineHost.Configure(ads, "Settings/AdvertisingController");
+			Material field = new Material((Shader)null) { name = "advertising_difuse" };
+			Material fade = new Material((Shader)null) { name = "advertising_alpha" };
+			fade.SetColor("_TintColor", Color.white);
+			ads.FieldAdvertising = new MeshRenderer[] { Board("FieldBoardLeft", ads.transform, field), Board("FieldBoardRight", ads.transform, field) };
+			ads.FadeAdvertising = new MeshRenderer[] { Board("FadeBoard", ads.transform, fade) };
+			ads.LoadAdvertising = new UITexture[] { Kit.Go("LoadingAdvertising", ads.transform).AddComponent<UITexture>() };
+			ads.gameObject.SetActive(true);
+			return ads;
+		}
+
+		private static MeshRenderer Board(string p_name, Transform p_parent, Material p_material)
+		{
+			MeshRenderer board = Kit.Go(p_name, p_parent).AddComponent<MeshRenderer>();
+			board.sharedMaterials = new Material[] { p_material };
+			return board;
+		}
+
+		/// <summary>The in-match options: pause (with the controls shown, and the pause menu's resume), mute, and exit
+		/// with its confirmation, whose confirm leaves through the options so that a paused match is resumed first.</summary>
 		private static void Options(UIHUDController p_hud, GameController p_game)
 		{
 			GameObject go = p_hud.MenuMobile;
@@ -187,9 +212,13 @@ namespace Host
 			GameObject exit = Kit.Inactive("ExitConfirmation", go.transform);
 			options.ExitConfirmation = exit.AddComponent<ExitGameConfirmation>();
 			Kit.Set(options.ExitConfirmation, "m_callIn", Kit.CallAnimation("CallIn", exit.transform, "exit_in", 0.25f));
-			Kit.Set(options.ExitConfirmation, "m_callOut", Kit.CallAnimation("CallOut", exit.transform, "exit_out", 0.25f));
-			Kit.Button(exit.transform, "Confirm", exit, "ConfirmHandler");
+			UIPlayAnimation callOut = Kit.CallAnimation("CallOut", exit.transform, "exit_out", 0.25f);
+			callOut.eventReceiver = exit;
+			callOut.callWhenFinished = "CallOutFinished";
+			Kit.Set(options.ExitConfirmation, "m_callOut", callOut);
+			Kit.Button(exit.transform, "Confirm", go, "HandleExit");
 			Kit.Button(exit.transform, "Cancel", exit, "CancelHandler");
+			Kit.Button(p_game.PauseMenuMobile.transform, "Resume", go, "HandlePause");
 		}
 
 		private static void Cutscenes(UIHUDController p_hud, GameObject p_camera)
@@ -201,12 +230,16 @@ namespace Host
 			cutscenes.AnimationHolder.clips = new AnimationClip[] { cutscenes.IntroAnim, cutscenes.EndAnim };
 			cutscenes.GoalAnimationHolder = Kit.Inactive("GoalCutscene", go.transform).AddComponent<Animation>();
 			cutscenes.GoalAnimationHolder.clips = new AnimationClip[] { cutscenes.GoalAnimLeft, cutscenes.GoalAnimRight };
+			cutscenes.GoalAnimationHolder.gameObject.AddComponent<CutsceneCameraComponent>().ObjectsToDisable = new List<GameObject> { Kit.Inactive("GoalCelebration", go.transform) };
 			cutscenes.LeftGoalObjectsRoot = GoalObjects("LeftGoalObjects", go.transform);
 			cutscenes.RightGoalObjectsRoot = GoalObjects("RightGoalObjects", go.transform);
 			cutscenes.Hud = p_hud;
 			cutscenes.CompleteStadiumBase = Kit.Go("StadiumBase", go.transform);
 			cutscenes.CompleteStadiumField = Kit.Go("StadiumField", go.transform);
 			cutscenes.CompleteStadiumGlobe = Kit.Go("StadiumGlobe", go.transform);
+			AutoRotator globe = cutscenes.CompleteStadiumGlobe.AddComponent<AutoRotator>();
+			globe.Speed = new Vector3(0, 10, 0);
+			globe.Active = true;
 			cutscenes.CompleteStadiumHull = Kit.Go("StadiumHull", go.transform);
 			cutscenes.CompleteStadiumEffects = Kit.Go("StadiumEffects", go.transform);
 			cutscenes.AmazonasBG = Kit.Inactive("AmazonasBG", go.transform);

@@ -111,18 +111,25 @@ namespace Host
 			EngineHost.Configure(credits, "Settings/Credits");
 			GameObject content = Kit.Go("Content", credits.transform);
 			Kit.Set(credits, "m_content", content);
-			GameObject creditItem = Kit.Inactive("CreditItem", credits.transform);
-			credits.CreditItem = creditItem.AddComponent<CreditsItem>();
-			credits.CreditItem.Role = Kit.Label(creditItem.transform, "Role");
-			credits.CreditItem.Names = Kit.Label(creditItem.transform, "Names");
-			GameObject companyName = Kit.Inactive("CompanyName", credits.transform);
-			credits.CompanyName = companyName.AddComponent<CreditsCompanyName>();
-			credits.CompanyName.CompanyNameLabel = Kit.Label(companyName.transform, "Label");
+			credits.CreditItem = Resources.Load<GameObject>("UI/CreditItem").GetComponent<CreditsItem>();
+			credits.CompanyName = Resources.Load<GameObject>("UI/CreditsCompanyName").GetComponent<CreditsCompanyName>();
 			credits.CallIn.eventReceiver = credits.gameObject;
 			credits.CallIn.callWhenFinished = "PopulateCredits";
 			Buttons(credits, "Back", "ShowPreviousScreen");
 
+			Popups(root);
 			Controller(root);
+		}
+
+		/// <summary>The pop-up windows: their manager, with the prefab of each type, and the window stack under the UI root.</summary>
+		private static void Popups(Transform p_root)
+		{
+			GameObject go = Kit.Inactive("Popups", p_root);
+			WindowsManager windows = go.AddComponent<WindowsManager>();
+			windows.UIRootPanel = p_root;
+			windows.Background = Resources.Load<GameObject>("UI/PopupBackground");
+			EngineHost.Configure(go.AddComponent<PopupManager>(), "Settings/PopupManager");
+			go.SetActive(true);
 		}
 
 		/// <summary>The screens of the match's scene: the end of the match, victory and defeat, the cup's

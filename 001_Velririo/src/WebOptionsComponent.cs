@@ -72,6 +72,7 @@ public class WebOptionsComponent : MonoBehaviour
             m_paused = true;
             m_icon.spriteName = "icon_play";
             m_instructions.Show();
+            GameController.Instance.SendFSMEvent(GameControllerEvents.GamePaused);
         }
         else
         {
@@ -81,6 +82,7 @@ public class WebOptionsComponent : MonoBehaviour
             m_paused = false;
             m_icon.spriteName = "icon_pause";
             m_instructions.Hide();
+            GameController.Instance.SendFSMEvent(GameControllerEvents.GameUnpaused);
         }
     }
 

@@ -203,7 +203,7 @@ public class WindowsManager : MonoBehaviour
 		}
 		
 		// When a tween is running, the closing window is still in the list at this point, so
-		// Reorder counts it.
+		// Reorder counts it until DestroyCurrentWindow orders the stack again.
 		Reorder();
 	}
 	
@@ -226,6 +226,7 @@ public class WindowsManager : MonoBehaviour
 			{
 				m_currentWindow = null;
 			}
+			Reorder();
 		}
 	}
 }

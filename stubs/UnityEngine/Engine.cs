@@ -146,6 +146,7 @@ namespace UnityEngine
 						member.OnBecameDead();
 					}
 				}
+				// Every OnDestroy runs while the objects' components are all still there, as in the engine.
 				foreach (GameObject member in subtree)
 				{
 					foreach (Component component in member.m_components.ToArray())
@@ -155,6 +156,12 @@ namespace UnityEngine
 						{
 							behaviour.Call("OnDestroy");
 						}
+					}
+				}
+				foreach (GameObject member in subtree)
+				{
+					foreach (Component component in member.m_components.ToArray())
+					{
 						Forget(component);
 					}
 					member.m_destroyed = true;

@@ -43,7 +43,7 @@ namespace Velririo.Tests
 		{
 			Application.RegisterLogCallback(null);
 			EngineHost.Reset();
-			Assert.Empty(Errors);
+			Assert.True(Errors.Count == 0, string.Join("\n", Errors));
 		}
 	}
 }
