@@ -198,7 +198,7 @@ namespace Host
 			return board;
 		}
 
-		/// <summary>The in-match options: pause (with the controls shown, and the pause menu's resume), mute, and exit
+		/// <summary>The in-match options: pause (with the controls shown, and the pause menu's resume), mute, fullscreen, and exit
 		/// with its confirmation, whose confirm leaves through the options so that a paused match is resumed first.</summary>
 		private static void Options(UIHUDController p_hud, GameController p_game)
 		{
@@ -206,6 +206,7 @@ namespace Host
 			WebOptionsComponent options = go.AddComponent<WebOptionsComponent>();
 			options.PauseButton = Kit.Button(go.transform, "Pause", go, "HandlePause");
 			Kit.Button(go.transform, "Mute", go, "HandleMute");
+			Kit.Button(go.transform, "Fullscreen", go, "HandleFullscreen");
 			Kit.Button(go.transform, "Exit", go, "HandleRequestExit");
 			Kit.Set(options, "m_instructions", p_game.InGameInstructions);
 			Kit.Set(options, "m_icon", Kit.Sprite(go.transform, "PauseIcon"));

@@ -254,6 +254,7 @@ namespace UnityEngine
 				}
 			}
 
+			Screen.ApplyRequests();
 			RunDestroys();
 			RunLevelLoad();
 		}

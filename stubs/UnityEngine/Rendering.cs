@@ -249,8 +249,17 @@ namespace UnityEngine
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static bool fullScreen;
 		public static int sleepTimeout;
+		private static bool s_fullScreen;
+		private static bool? s_requestedFullScreen;
+
+		/// <summary>The window mode now; a change asked for here or by SetResolution takes effect at the
+		/// end of the frame, the last one asked winning.</summary>
+		public static bool fullScreen
+		{
+			get { return s_fullScreen; }
+			set { s_requestedFullScreen = value; }
+		}
 
 		public static Resolution currentResolution
 		{
@@ -261,7 +270,16 @@ namespace UnityEngine
 		{
 			width = p_width;
 			height = p_height;
-			fullScreen = p_fullScreen;
+			s_requestedFullScreen = p_fullScreen;
+		}
+
+		internal static void ApplyRequests()
+		{
+			if (s_requestedFullScreen.HasValue)
+			{
+				s_fullScreen = s_requestedFullScreen.Value;
+				s_requestedFullScreen = null;
+			}
 		}
 	}
 

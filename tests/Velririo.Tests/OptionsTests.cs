@@ -38,6 +38,19 @@ namespace Velririo.Tests
 		}
 
 		[Fact]
+		public void TheFullscreenButtonTogglesTheWindowModeAtTheEndOfTheFrame()
+		{
+			StartMatch("Intro");
+			bool before = Screen.fullScreen;
+			Options.transform.Find("Fullscreen").gameObject.SendMessage("OnClick");
+			Frames(1);
+			Assert.Equal(!before, Screen.fullScreen);
+			Options.transform.Find("Fullscreen").gameObject.SendMessage("OnClick");
+			Frames(1);
+			Assert.Equal(before, Screen.fullScreen);
+		}
+
+		[Fact]
 		public void AConfirmedExitLeavesForTheMenuAndACancelledOneDoesNot()
 		{
 			StartMatch();
