@@ -85,6 +85,7 @@ namespace Velririo.Tests
 			{
 				EngineHost.SystemLanguage = SystemLanguage.English;
 				Localization.language = "English";
+				GameProfileController.Instance.Language = 0;
 			}
 		}
 
