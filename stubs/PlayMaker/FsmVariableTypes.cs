@@ -5,11 +5,17 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
-	public class FsmBool : NamedVariable
+	/// <summary>What every typed variable holds: its Value, seen by the reader as its type and boxed.</summary>
+	public abstract class FsmValue<T> : NamedVariable
 	{
-		private bool m_value;
+		private T m_value;
 
-		public bool Value
+		protected FsmValue(T p_value)
+		{
+			m_value = p_value;
+		}
+
+		public T Value
 		{
 			get { return m_value; }
 			set { m_value = value; }
@@ -17,14 +23,19 @@ namespace HutongGames.PlayMaker
 
 		internal override Type ValueType
 		{
-			get { return typeof(bool); }
+			get { return typeof(T); }
 		}
 
 		internal override object RawValue
 		{
 			get { return m_value; }
-			set { m_value = (bool)value; }
+			set { m_value = (T)value; }
 		}
+	}
+
+	public class FsmBool : FsmValue<bool>
+	{
+		public FsmBool() : base(default(bool)) { }
 
 		public static implicit operator FsmBool(bool p_value)
 		{
@@ -32,26 +43,9 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public class FsmFloat : NamedVariable
+	public class FsmFloat : FsmValue<float>
 	{
-		private float m_value;
-
-		public float Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		internal override Type ValueType
-		{
-			get { return typeof(float); }
-		}
-
-		internal override object RawValue
-		{
-			get { return m_value; }
-			set { m_value = (float)value; }
-		}
+		public FsmFloat() : base(default(float)) { }
 
 		public static implicit operator FsmFloat(float p_value)
 		{
@@ -59,26 +53,9 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public class FsmInt : NamedVariable
+	public class FsmInt : FsmValue<int>
 	{
-		private int m_value;
-
-		public int Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		internal override Type ValueType
-		{
-			get { return typeof(int); }
-		}
-
-		internal override object RawValue
-		{
-			get { return m_value; }
-			set { m_value = (int)value; }
-		}
+		public FsmInt() : base(default(int)) { }
 
 		public static implicit operator FsmInt(int p_value)
 		{
@@ -86,26 +63,9 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public class FsmString : NamedVariable
+	public class FsmString : FsmValue<string>
 	{
-		private string m_value = string.Empty;
-
-		public string Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		internal override Type ValueType
-		{
-			get { return typeof(string); }
-		}
-
-		internal override object RawValue
-		{
-			get { return m_value; }
-			set { m_value = (string)value; }
-		}
+		public FsmString() : base(string.Empty) { }
 
 		public static implicit operator FsmString(string p_value)
 		{
@@ -113,26 +73,9 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public class FsmVector3 : NamedVariable
+	public class FsmVector3 : FsmValue<Vector3>
 	{
-		private Vector3 m_value;
-
-		public Vector3 Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		internal override Type ValueType
-		{
-			get { return typeof(Vector3); }
-		}
-
-		internal override object RawValue
-		{
-			get { return m_value; }
-			set { m_value = (Vector3)value; }
-		}
+		public FsmVector3() : base(default(Vector3)) { }
 
 		public static implicit operator FsmVector3(Vector3 p_value)
 		{
@@ -140,26 +83,9 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	public class FsmGameObject : NamedVariable
+	public class FsmGameObject : FsmValue<GameObject>
 	{
-		private GameObject m_value;
-
-		public GameObject Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		internal override Type ValueType
-		{
-			get { return typeof(GameObject); }
-		}
-
-		internal override object RawValue
-		{
-			get { return m_value; }
-			set { m_value = (GameObject)value; }
-		}
+		public FsmGameObject() : base(default(GameObject)) { }
 
 		public static implicit operator FsmGameObject(GameObject p_value)
 		{
