@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,16 @@ namespace Velririo.Tests
 			{
 				EngineHost.Step(p_deltaTime);
 			}
+		}
+
+		/// <summary>A TCP port of this machine that nothing listens on now.</summary>
+		protected static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 
 		public virtual void Dispose()

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Host;
@@ -23,10 +21,7 @@ namespace Velririo.Tests
 
 		private void StartServer(int p_matchSeconds)
 		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int httpPort = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			int httpPort = FreePort();
 			m_server = new GameServer.Server { HttpPort = httpPort, MatchSeconds = p_matchSeconds, Log = TextWriter.Synchronized(m_serverLog) };
 			m_server.Start();
 			MatchScenes.Director = "127.0.0.1:" + httpPort;

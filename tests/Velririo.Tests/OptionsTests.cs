@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Host;
 using UnityEngine;
@@ -73,10 +72,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void TheAdSlotsOfConfigXmlAreDownloadedOntoTheBoardsAndTheFadingBoardGoes()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = FreePort();
 			List<string> requested = new List<string>();
 			HttpListener server = new HttpListener();
 			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -170,13 +166,19 @@ namespace Velririo.Tests
 			Assert.False(background.gameObject.activeSelf);
 		}
 
-		[Fact]
-		public void TheCreditsListFillsFromItsDataAndScrollsBackToTheOptions()
+		/// <summary>From the lobby to the screen that p_button of the options screen opens.</summary>
+		private T FromOptions<T>(string p_button) where T : CopatoonScreen
 		{
 			BootToLobby();
 			UIController.Instance.ShowScreen(UIController.UIScreen.CNMenu);
-			Click(WaitFor<CNScreenController>(), "Credits");
-			CreditsController credits = WaitFor<CreditsController>();
+			Click(WaitFor<CNScreenController>(), p_button);
+			return WaitFor<T>();
+		}
+
+		[Fact]
+		public void TheCreditsListFillsFromItsDataAndScrollsBackToTheOptions()
+		{
+			CreditsController credits = FromOptions<CreditsController>("Credits");
 			Frames(1);
 			Transform content = credits.transform.Find("Content");
 			Assert.Equal(4, content.childCount);
@@ -189,10 +191,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void TheHelpPagesPageForwardAndBackWithinTheirBounds()
 		{
-			BootToLobby();
-			UIController.Instance.ShowScreen(UIController.UIScreen.CNMenu);
-			Click(WaitFor<CNScreenController>(), "Help");
-			HelpScreenController help = WaitFor<HelpScreenController>();
+			HelpScreenController help = FromOptions<HelpScreenController>("Help");
 			UILabel pages = help.transform.Find("Pages").GetComponent<UILabel>();
 			Assert.Equal("1/3", pages.text);
 			Click(help, "Previous");

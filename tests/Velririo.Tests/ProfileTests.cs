@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Host;
 using LitJson;
@@ -174,15 +172,6 @@ namespace Velririo.Tests
 			CNProfileLoader.ProfileVersion = 0;
 			WebPage.Calls.Clear();
 			WebPage.OnCall = null;
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 
 		private void BootToLogin()
