@@ -37,12 +37,21 @@ namespace Host
 				smartFox.RegionsServerAdress = Director + "/papi-sss/v2/config/sss";
 			}
 			connection.SetActive(true);
-			new GameObject("GameFlowController").AddComponent<GameFlowController>();
 			Kit.Go("UI Camera").AddComponent<UICamera>();
-			Achievements();
 			GameObject voiceOver = Kit.Inactive("VoiceOverController");
 			voiceOver.AddComponent<VoiceOverController>().AvailableLanguages = new System.Collections.Generic.List<string> { "English", "Portuguese" };
 			voiceOver.SetActive(true);
+		}
+
+		/// <summary>The persistent controllers that read the profile as they start (the sound and music
+		/// settings, the achievements earned), made once the profile is loaded: in the first lobby.</summary>
+		public static void BuildProfileReaders()
+		{
+			if (GameFlowController.Instance == null)
+			{
+				new GameObject("GameFlowController").AddComponent<GameFlowController>();
+				Achievements();
+			}
 		}
 
 		/// <summary>The achievements (one condition an object) and the leaderboard statistics.</summary>

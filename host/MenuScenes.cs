@@ -58,6 +58,7 @@ namespace Host
 			Transform root = Kit.Go("UI Root").transform;
 			root.gameObject.AddComponent<UIRoot>();
 			Kit.Go("Camera", root).AddComponent<UICamera>();
+			MatchScenes.BuildProfileReaders();
 
 			MenuScreenController menu = Screen<MenuScreenController>(root, "title_mobile", UIController.UIScreen.None, UIController.UIScreen.None);
 			Buttons(menu, "SinglePlayer", "HandleSinglePlayerButton", "Multiplayer", "HandleMultiplayerButton", "Ranking", "HandleRankingButton", "Options", "HandleOptionsButton");

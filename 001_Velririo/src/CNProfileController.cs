@@ -156,6 +156,14 @@ public class CNProfileController : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// A save is on its way to the profile service; SaveUserData drops any other until it has ended.
+	/// </summary>
+	public bool Saving
+	{
+		get { return m_con != null; }
+	}
+	
 	public void SaveUserInformation(bool p_forced)
 	{
 		if (p_forced)

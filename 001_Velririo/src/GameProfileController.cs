@@ -91,6 +91,7 @@ public class GameProfileController : MonoBehaviour
 
     private float m_timer;
     private static bool m_started = false;
+    private bool m_cloudSaveWaiting;
 
     private int m_initialLanguage;
     
@@ -145,8 +146,26 @@ public class GameProfileController : MonoBehaviour
         PlayerPrefs.Save();
     }
 
+    /// <summary>
+    /// The profile service is sent one save at a time (one made while another is on its way is
+    /// dropped), so a save waits for the one on its way and sends the profile as it is by then.
+    /// </summary>
     public void SaveProfileCloud()
     {
+        if (!m_cloudSaveWaiting)
+        {
+            m_cloudSaveWaiting = true;
+            CNProfileController.Instance.StartCoroutine(SaveProfileCloudRoutine());
+        }
+    }
+
+    private System.Collections.IEnumerator SaveProfileCloudRoutine()
+    {
+        while (CNProfileController.Instance.Saving)
+        {
+            yield return null;
+        }
+        m_cloudSaveWaiting = false;
         CNProfileController.Instance.SaveUserInformation(false);
     }
 

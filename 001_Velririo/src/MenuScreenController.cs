@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class MenuScreenController : CopatoonScreen
 {
-	public override void Show()
+	protected override void OnEnable()
 	{
-		base.Show();
+		base.OnEnable();
 		if (VoiceOverController.Instance != null)
 		{
 			VoiceOverController.Instance.PlayVO(VoiceOverController.Type.Title);

@@ -244,6 +244,10 @@ public class SoundManager : MonoBehaviour
 	
 	private void LoadGameProfileConfig()
 	{
+		_effectsEnabled = GameProfileController.Instance.Sound;
+		_uiSoundsEnabled = GameProfileController.Instance.Sound;
+		_musicEnabled = GameProfileController.Instance.Music;
+		_voiceOverEnabled = GameProfileController.Instance.VoiceOvers;
 	}
 	
 	void Start()

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's Localization: texts by key in several languages, read from the TextAsset
 // Resources "Localization" (a CSV file: a header "KEY,English,<other languages...>", then one row per
-// key), and the language they are given in.
+// key), and the language they are given in, kept under the PlayerPrefs key "Language" as NGUI keeps it.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -26,8 +26,8 @@ public static class Localization
 		}
 	}
 
-	/// <summary>The language Get answers in: English at first; setting a language the file does not
-	/// have is ignored.</summary>
+	/// <summary>The language Get answers in: the one saved under "Language", else English; setting a
+	/// language the file does not have is ignored, setting one it has saves it there.</summary>
 	public static string language
 	{
 		get
@@ -41,6 +41,7 @@ public static class Localization
 			if (value != null && Array.IndexOf(s_languages, value) >= 0)
 			{
 				s_language = value;
+				PlayerPrefs.SetString("Language", value);
 			}
 		}
 	}
@@ -75,7 +76,7 @@ public static class Localization
 	}
 
 	/// <summary>Reads the file on first use. The engine keeps the asset loaded, so the same asset is
-	/// read once; a new one (the engine was reset: EngineHost.Reset) is read afresh, back in English.</summary>
+	/// read once; a new one (the engine was reset: EngineHost.Reset) is read afresh, back in the saved language.</summary>
 	private static void Load()
 	{
 		TextAsset source = Resources.Load<TextAsset>("Localization");
@@ -122,6 +123,8 @@ public static class Localization
 			}
 			s_texts[key] = texts;
 		}
+		string saved = PlayerPrefs.GetString("Language", c_english);
+		s_language = Array.IndexOf(s_languages, saved) >= 0 ? saved : c_english;
 	}
 
 	/// <summary>Splits CSV text into rows of fields. A field in double quotes may hold commas, line

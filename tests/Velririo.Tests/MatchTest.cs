@@ -25,6 +25,7 @@ namespace Velririo.Tests
 			Scenes.Install();
 			MatchScenes.BuildPersistent();
 			GameProfileController.Instance.LoadProfileLocal();
+			MatchScenes.BuildProfileReaders();
 			GameFlowController.Instance.SetPlayerTeam(GameMapper.TeamName.Ben10, GameMapper.CountryName.Brazil, GameMapper.CharacterName.Ben);
 			GameFlowController.Instance.SetupCup();
 			GameFlowController.Instance.StartMatch();

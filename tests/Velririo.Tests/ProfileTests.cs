@@ -26,27 +26,45 @@ namespace Velririo.Tests
 			Scenes.Install();
 			MatchScenes.BuildPersistent();
 			GameProfileController.Instance.LoadProfileLocal();
+			MatchScenes.BuildProfileReaders();
 			Frames(1);
 		}
 
 		[Fact]
-		public void TheProfileIsSavedInPlayerPrefsAndLoadedBackAtTheNextStart()
+		public void TheProfileItsSettingsAndAchievementsAreSavedAndLoadedBackAtTheNextStart()
 		{
-			Persistent();
+			BootToLobby();
+			Assert.True(MasterAudio.GrabGroup("vo_title_english").groupVariations.Exists(v => v.audio.isPlaying));
 			Profile.RankPoints = 7;
 			Profile.CaptainsCompleted[3] = true;
-			GameProfileController.Instance.SaveProfile();
+			UIController.Instance.ShowScreen(UIController.UIScreen.Settings);
+			SettingsScreenController settings = WaitFor<SettingsScreenController>();
+			Click(settings, "Sfx");
+			Click(settings, "Music");
+			Click(settings, "LanguageButton");
+			Click(settings, "Back");
+			GameEventController.FireEvent(GameEventType.PerfectMatchWon);
 			string saved = PlayerPrefs.GetString("GameProfile");
 			Assert.Equal(7, (int)JsonMapper.ToObject(saved)["RankPoints"]);
 
 			GameProfile before = Profile;
 			string folder = EngineHost.PersistentDataPath;
+			EngineHost.Quit();
 			EngineHost.Reset();
 			EngineHost.PersistentDataPath = folder;
 			before.RankPoints = 0;
-			Persistent();
+			before.Sound = before.Music = true;
+			before.Achievements = before.SelectedLanguage = 0;
+			BootToLobby();
+			Frames(1);
 			Assert.Equal(7, Profile.RankPoints);
 			Assert.True(Profile.CaptainsCompleted[3]);
+			Assert.True(MasterAudio.MixerMuted);
+			Assert.True(MasterAudio.PlaylistsMuted);
+			Assert.False(SoundManager.EffectsEnabled);
+			Assert.Equal("Portuguese", Localization.language);
+			GameEventController.FireEvent(GameEventType.FinishSinglePlayerMode);
+			Assert.Equal((int)(Achievement.KeeperOfDistance | Achievement.IAmNumberOne), (int)JsonMapper.ToObject(PlayerPrefs.GetString("GameProfile"))["Achievements"]);
 
 			PlayerPrefs.SetString("GameProfile", "{not json");
 			GameProfileController.Instance.LoadProfileLocal();
@@ -230,13 +248,16 @@ namespace Velririo.Tests
 
 				Profile.RankPoints = 43;
 				GameProfileController.Instance.SaveProfile();
-				for (int i = 0; i < 500 && CNProfileLoader.ProfileVersion != 4; i++)
+				Profile.CaptainsCompleted[2] = true;
+				GameProfileController.Instance.SaveProfile();
+				for (int i = 0; i < 500 && CNProfileLoader.ProfileVersion != 5; i++)
 				{
 					Frames(1);
 					System.Threading.Thread.Sleep(1);
 				}
-				Assert.Equal(4, service.Version);
+				Assert.Equal(5, service.Version);
 				Assert.Equal(43, (int)JsonMapper.ToObject(service.Profile)["RankPoints"]);
+				Assert.Equal(JsonMapper.ToJson(Profile), service.Profile);
 			}
 		}
 

@@ -60,6 +60,7 @@ namespace Velririo.Tests
 			Scenes.Install();
 			MatchScenes.BuildPersistent();
 			GameProfileController.Instance.LoadProfileLocal();
+			MatchScenes.BuildProfileReaders();
 			GameFlowController.Instance.SetPlayerTeam(GameMapper.TeamName.Gumball, GameMapper.CountryName.Japan, GameMapper.CharacterName.Darwin);
 			Localization.language = "Portuguese";
 			GameProfileController.Instance.Language = 1;
