@@ -126,9 +126,9 @@ namespace Host
 			crowdSound.AutoAddVolumeControl = true;
 			crowd.SetActive(true);
 			MenuScenes.BuildGameplayScreens();
+			hud.gameObject.SetActive(true);
 			controllerObject.SetActive(true);
 			Input();
-			hud.gameObject.SetActive(true);
 		}
 
 		/// <summary>A team object with its spawn points; the left team's side is negative x.</summary>
@@ -170,8 +170,8 @@ namespace Host
 			hud.CallOut = Kit.CallAnimation("CallOut", go.transform, "hud_out", 0.3f).gameObject;
 			hud.MenuWeb = Kit.Go("MenuWeb", go.transform);
 			hud.MenuMobile = Kit.Go("MenuMobile", go.transform);
-			hud.LeftTeamElements = new UIController.TeamUIElements();
-			hud.RightTeamElements = new UIController.TeamUIElements();
+			hud.LeftTeamElements = MenuScenes.Elements(go.transform, "LeftTeam");
+			hud.RightTeamElements = MenuScenes.Elements(go.transform, "RightTeam");
 			return hud;
 		}
 
@@ -231,6 +231,7 @@ namespace Host
 			cutscenes.AnimationHolder.clips = new AnimationClip[] { cutscenes.IntroAnim, cutscenes.EndAnim };
 			cutscenes.GoalAnimationHolder = Kit.Inactive("GoalCutscene", go.transform).AddComponent<Animation>();
 			cutscenes.GoalAnimationHolder.clips = new AnimationClip[] { cutscenes.GoalAnimLeft, cutscenes.GoalAnimRight };
+			cutscenes.GoalAnimationHolder.gameObject.AddComponent<CutsceneEventListener>();
 			cutscenes.GoalAnimationHolder.gameObject.AddComponent<CutsceneCameraComponent>().ObjectsToDisable = new List<GameObject> { Kit.Inactive("GoalCelebration", go.transform) };
 			cutscenes.LeftGoalObjectsRoot = GoalObjects("LeftGoalObjects", go.transform);
 			cutscenes.RightGoalObjectsRoot = GoalObjects("RightGoalObjects", go.transform);

@@ -261,7 +261,7 @@ namespace Host
 			popUp.CancelLabel = Kit.Label(Buttons(popUp, "Cancel", "HandleCancelButton").transform, "Label");
 		}
 
-		private static UIController.TeamUIElements Elements(Transform p_parent, string p_side)
+		internal static UIController.TeamUIElements Elements(Transform p_parent, string p_side)
 		{
 			UIController.TeamUIElements elements = new UIController.TeamUIElements();
 			elements.ScoreLabel = Kit.Label(p_parent, p_side + "Score");

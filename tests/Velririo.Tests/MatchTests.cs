@@ -47,6 +47,7 @@ namespace Velririo.Tests
 			Game.ScoreGoal(Game.RightGoal);
 			PlayUntil("End");
 			Assert.True(GameFlowController.Instance.PlayerWon);
+			Assert.True(CutsceneController.Instance.CompleteStadiumHull.activeSelf);
 		}
 
 		[Fact]

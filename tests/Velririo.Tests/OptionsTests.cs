@@ -39,7 +39,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void TheFullscreenButtonTogglesTheWindowModeAtTheEndOfTheFrame()
 		{
-			StartMatch("Intro");
+			StartMatch();
 			bool before = Screen.fullScreen;
 			Options.transform.Find("Fullscreen").gameObject.SendMessage("OnClick");
 			Frames(1);
