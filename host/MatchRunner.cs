@@ -1,6 +1,6 @@
-// The host's part during a match: it plays frames, gives the key the human's kick-off waits for, taps
-// the tutorial away as a player would, and prints what the game does (kick-offs, goals with their
-// scorer and the score, golden goal, the final score).
+// The host's part during a match: it plays frames, gives the key the human's kick-off waits for, steers
+// the human's selected player with the arrow keys, taps the tutorial away as a player would, and prints
+// what the game does (kick-offs, goals with their scorer and the score, golden goal, the final score).
 using System;
 using UnityEngine;
 
@@ -21,6 +21,10 @@ namespace Host
 		/// the pass button (a pass, or a switch to the player nearest the ball), then the kick button held
 		/// for most of a second (a charged kick, or a tackle).</summary>
 		public bool Buttons;
+
+		/// <summary>When set, the player steers the selected player with the arrow keys while the ball is in
+		/// play: toward the ball, and with the ball toward the opposing goal.</summary>
+		public bool Steer;
 
 		public MatchRunner(Action<string> p_print)
 		{
@@ -66,6 +70,10 @@ namespace Host
 				EngineHost.SetKey(KeyCode.Space, true);
 				m_keyHeld = true;
 			}
+			if (Steer)
+			{
+				SteerSelected(p_game);
+			}
 			if (Buttons)
 			{
 				PressButtons();
@@ -74,6 +82,21 @@ namespace Host
 			{
 				p_game.MobileInGameInstructions.SendMessage("OnClick");
 			}
+		}
+
+		private void SteerSelected(GameController p_game)
+		{
+			TeamPlayer player = p_game.SelectedPlayer;
+			Vector3 way = Vector3.zero;
+			if (player != null && (m_state == "Playing" || m_state == "GoldenGoal"))
+			{
+				Goal goal = p_game.PlayerTeam.IsLeftTeam ? p_game.RightGoal : p_game.LeftGoal;
+				way = (Ball.Instance.GetOwner() == player ? goal.transform.position : Ball.Instance.transform.position) - player.transform.position;
+			}
+			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -1f);
+			EngineHost.SetKey(KeyCode.RightArrow, way.x > 1f);
+			EngineHost.SetKey(KeyCode.UpArrow, way.z > 1f);
+			EngineHost.SetKey(KeyCode.DownArrow, way.z < -1f);
 		}
 
 		private void PressButtons()

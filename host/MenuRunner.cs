@@ -26,7 +26,7 @@ namespace Host
 		public MenuRunner(Action<string> p_print, GameMapper.TeamName p_team, GameMapper.CharacterName p_captain, GameMapper.CountryName p_country)
 		{
 			m_print = p_print;
-			m_match = new MatchRunner(p_print);
+			m_match = new MatchRunner(p_print) { Steer = true };
 			m_team = p_team;
 			m_captain = p_captain;
 			m_country = p_country;

@@ -43,6 +43,15 @@ public class Ball : MonoBehaviour
 		m_dispatcher = GetComponent<BallFeedbackDispatcher>();
 	}
 
+	/// <summary>
+	/// A disabled ball (the final whistle) stops where it is: a flight goes no further and scores no
+	/// goal.
+	/// </summary>
+	protected virtual void OnDisable()
+	{
+		m_simulation.enabled = false;
+	}
+
 	protected virtual void Update()
 	{
 		if (_owner != null)

@@ -87,6 +87,37 @@ public class InputController : MonoBehaviour
 		else Disable();
 	}
 
+	#region Keyboard
+	private bool m_keyboardMoving;
+
+	/// <summary>
+	/// The arrow keys move the selected player while held (a zero move once released), and the two
+	/// button keys press and release buttons 0 and 1, as the on-screen joystick does.
+	/// </summary>
+	void Update()
+	{
+		bool left = Input.GetKey(KeyCode.LeftArrow);
+		bool right = Input.GetKey(KeyCode.RightArrow);
+		bool up = Input.GetKey(KeyCode.UpArrow);
+		bool down = Input.GetKey(KeyCode.DownArrow);
+		bool moving = left || right || up || down;
+		if (moving || m_keyboardMoving)
+		{
+			GameController.Instance.HandleMove(left, right, up, down);
+		}
+		m_keyboardMoving = moving;
+
+		if (Input.GetKeyDown(Button0KeyCode) || Input.GetKeyUp(Button0KeyCode))
+		{
+			GameController.Instance.HandleButton0(Input.GetKeyDown(Button0KeyCode), Input.GetKeyUp(Button0KeyCode));
+		}
+		if (Input.GetKeyDown(Button1KeyCode) || Input.GetKeyUp(Button1KeyCode))
+		{
+			GameController.Instance.HandleButton1(Input.GetKeyDown(Button1KeyCode), Input.GetKeyUp(Button1KeyCode));
+		}
+	}
+	#endregion
+
 	#region Mobile
 	private RaycastHit? HasClickedOnUI(Vector3 p_position)
 	{

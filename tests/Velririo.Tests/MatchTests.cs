@@ -64,6 +64,27 @@ namespace Velririo.Tests
 		}
 
 		[Fact]
+		public void AShotInFlightAtTheFinalWhistleDoesNotChangeTheFinalScore()
+		{
+			StartMatch("Playing", 2f);
+			StopAi();
+			Game.ScoreGoal(Game.LeftGoal);
+			PlayUntil("Playing");
+			foreach (TeamPlayer player in Game.RightTeam.Members)
+			{
+				Place(player, player.transform.position + new Vector3(0, 0, 12), Vector3.left);
+			}
+			Ball.Instance.Kick(new Vector3(8, 14, 0), new Vector3(2, 0.25f, 0), TimeManager.CurrentTime, false, "kick");
+			PlayUntil("Defeat");
+			Assert.Equal(SimulatedBall.BallState.Moving, Ball.Instance.Simulation.State);
+
+			PlayUntil("End");
+			Assert.Equal(0, Game.GetScore(true));
+			Assert.Equal(1, Game.GetScore(false));
+			Assert.Equal(0, GameFlowController.Instance.PlayerTeam.FinalScore);
+		}
+
+		[Fact]
 		public void APassReachesTheTeammateInFront()
 		{
 			StartMatch();
@@ -140,6 +161,31 @@ namespace Velririo.Tests
 
 			Assert.Same(nearest, Game.SelectedPlayer);
 			Assert.Same(nearest, InputController.SelectedPlayer);
+		}
+
+		[Fact]
+		public void TheArrowKeysMoveTheSelectedPlayerAndTheButtonKeyKicks()
+		{
+			StartMatch();
+			StopAi();
+			TeamPlayer captain = Game.LeftTeam.Captain;
+			Assert.Same(captain, Ball.Instance.GetOwner());
+			float startZ = captain.transform.position.z;
+			EngineHost.SetKey(KeyCode.UpArrow, true);
+			Frames(25);
+			EngineHost.SetKey(KeyCode.UpArrow, false);
+			Frames(2);
+			Vector3 stopped = captain.transform.position;
+			Frames(10);
+			Assert.True(stopped.z > startZ + 2f);
+			Assert.Equal(stopped, captain.transform.position);
+
+			EngineHost.SetKey(KeyCode.Z, true);
+			Frames(10);
+			EngineHost.SetKey(KeyCode.Z, false);
+			Frames(30);
+			Assert.Null(Ball.Instance.GetOwner());
+			Assert.True(Ball.Instance.transform.position.x > stopped.x + 2f, "ball at " + Ball.Instance.transform.position);
 		}
 	}
 }
