@@ -18,6 +18,7 @@ namespace Host
 		private int m_frames;
 		private int m_step;
 		private bool m_cupOver;
+		private bool m_ranked;
 		private int m_achievements = -1;
 		private readonly System.Collections.Generic.HashSet<string> m_playing = new System.Collections.Generic.HashSet<string>();
 		private string m_song;
@@ -177,7 +178,25 @@ namespace Host
 		private void Act(CopatoonScreen p_screen)
 		{
 			GameFlowController flow = GameFlowController.Instance;
-			if (p_screen is MenuScreenController)
+			if (p_screen is MenuScreenController && m_cupOver && Online && !m_ranked)
+			{
+				m_ranked = true;
+				Click(p_screen, "Ranking");
+			}
+			else if (p_screen is RankingScreenController)
+			{
+				System.Collections.Generic.List<string> items = new System.Collections.Generic.List<string>();
+				foreach (RankItemController item in p_screen.GetComponentsInChildren<RankItemController>())
+				{
+					items.Add(item.Country.text + " " + item.Score.text);
+				}
+				if (items.Count > 0)
+				{
+					m_print("ranking: " + string.Join(", ", items));
+					Click(p_screen, "Back");
+				}
+			}
+			else if (p_screen is MenuScreenController)
 			{
 				Done = m_cupOver;
 				if (!Done)

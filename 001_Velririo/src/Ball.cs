@@ -57,15 +57,16 @@ public class Ball : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A held ball stops moving and cannot be caught by touching it; only a tackle frees it.
+	/// A held ball stops moving and cannot be caught by touching it; only a tackle frees it. The
+	/// previous owner is the one before this call, so a loose ball deflected has none.
 	/// </summary>
 	public virtual void SetOwner(TeamPlayer p_player)
 	{
+		_previousOwner = _owner;
 		if (p_player == _owner)
 		{
 			return;
 		}
-		_previousOwner = _owner;
 		_owner = p_player;
 		collider.enabled = (_owner == null);
 		if (_owner != null)

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The match clock: counts play time while started, tells when the ending warning starts and when
 /// time is up, and shows the time left as m:ss. In an online match the server's clock sets the time
-/// played.
+/// left.
 /// </summary>
 public class Clock : MonoBehaviour
 {
@@ -69,7 +69,7 @@ public class Clock : MonoBehaviour
 
 	private void OnGameClock(long p_gameTime)
 	{
-		m_elapsed = p_gameTime / 1000f;
+		m_elapsed = m_duration - p_gameTime / 1000f;
 	}
 
 	void Update()

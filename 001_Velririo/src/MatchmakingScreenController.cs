@@ -24,7 +24,11 @@ public class MatchmakingScreenController : CopatoonScreen
 		base.Show();
 		m_searching = true;
 		m_requested = false;
-		SmartFoxConnection.Instance.SetRegion(Region);
+		// Without the regions (their look-up failed) there is no server to ask: the search waits.
+		if (SmartFoxConnection.Instance.NetworkRegions != null)
+		{
+			SmartFoxConnection.Instance.SetRegion(Region);
+		}
 		SmartFoxConnection.Instance.StartConnection();
 	}
 

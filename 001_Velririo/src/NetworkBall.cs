@@ -58,8 +58,8 @@ public class NetworkBall : Ball {
     return sections;
   }
 
-  public override List<TrajectorySection> Deflect(Vector3 p_direction, Vector3 p_position, long p_time, bool spinY = false) {
-    List<TrajectorySection> sections = base.Deflect(p_direction, p_position, p_time, spinY);
+  public override List<TrajectorySection> Deflect(Vector3 p_direction, Vector3 p_position, long p_time, bool p_tackled = false) {
+    List<TrajectorySection> sections = base.Deflect(p_direction, p_position, p_time, p_tackled);
 
     // Deflections are sent only when the ball had no previous owner.
     if (_previousOwner == null) {

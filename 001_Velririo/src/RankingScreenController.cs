@@ -17,6 +17,8 @@ public class RankingScreenController : CopatoonScreen
 	{
 		base.Show();
 		m_filled = false;
+		// The list waits for the answer to this request, not the one the login had.
+		GameFlowController.Instance.RankingLoaded = false;
 		if (SmartFoxConnection.Instance.LogedIn)
 		{
 			NetworkManager.Instance.GetScoreList();

@@ -254,6 +254,12 @@ namespace GameServer
 			string relayed;
 			if (Relays.TryGetValue(cmd, out relayed))
 			{
+				// A new owner goes to both players in the order the server takes it, so a ball taken by
+				// both at once ends with one owner on each.
+				if (cmd == "sendNewOwner")
+				{
+					SendExtension(client, relayed, parameters, room);
+				}
 				SendExtension(other, relayed, parameters, room);
 				return;
 			}
@@ -454,7 +460,7 @@ namespace GameServer
 					{
 						room.ClockRunning = false;
 						room.ElapsedBeforeMs = matchMs;
-						SendClock(room, matchMs);
+						SendClock(room, 0);
 						if (room.Goals[0] == room.Goals[1])
 						{
 							room.GoldenGoal = true;
@@ -470,18 +476,19 @@ namespace GameServer
 					else if (now - room.LastClockSentMs >= 1000)
 					{
 						room.LastClockSentMs = now;
-						SendClock(room, elapsed);
+						SendClock(room, matchMs - elapsed);
 					}
 				}
 			}
 		}
 
-		private static void SendClock(GameRoom room, long elapsedMs)
+		/// <summary>The game time is the time left to play, as the game's clock shows it.</summary>
+		private static void SendClock(GameRoom room, long leftMs)
 		{
 			foreach (ClientConnection player in room.Players)
 			{
 				SFSObject clock = new SFSObject();
-				clock.PutLong("gameTime", elapsedMs);
+				clock.PutLong("gameTime", leftMs);
 				SendExtension(player, "gameClock", clock, room);
 			}
 		}

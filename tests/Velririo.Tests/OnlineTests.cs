@@ -9,6 +9,7 @@ using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
+using Sfs2X.Util;
 using UnityEngine;
 using Xunit;
 
@@ -122,9 +123,9 @@ namespace Velririo.Tests
 
 		/// <summary>The game here is player one (left); a bare client, queued second, is the opponent: it
 		/// passes the kick-off barrier after each goal, and can concede a goal or leave.</summary>
-		private SmartFox OpponentAndKickOff()
+		private SmartFox OpponentAndKickOff(int p_matchSeconds = 600)
 		{
-			StartServer(600);
+			StartServer(p_matchSeconds);
 			BootToLobby();
 			Until(() => SmartFoxConnection.Instance.NetworkRegions != null);
 			GameFlowController.Instance.IsSinglePlayer = false;
@@ -188,6 +189,109 @@ namespace Velririo.Tests
 			});
 			Assert.Equal(1, Game.GetScore(false));
 			Assert.Equal(1, Game.GetComponent<PlayMakerFSM>().FsmVariables.GetFsmInt("MyTeamScore").Value);
+			opponent.Disconnect();
+		}
+
+		/// <summary>Collects the messages of one command that the opponent takes in.</summary>
+		private static List<ISFSObject> Received(SmartFox p_opponent, string p_cmd)
+		{
+			List<ISFSObject> received = new List<ISFSObject>();
+			p_opponent.AddEventListener(SFSEvent.EXTENSION_RESPONSE, delegate(BaseEvent p_event)
+			{
+				if ((string)p_event.Params["cmd"] == p_cmd)
+				{
+					received.Add((ISFSObject)p_event.Params["params"]);
+				}
+			});
+			return received;
+		}
+
+		/// <summary>The game's team AI stops and its field players stand aside, away from the opponent's and from
+		/// the middle of the field.</summary>
+		private void FieldPlayersAside()
+		{
+			Game.LeftTeam.GetComponent<AiController>().enabled = false;
+			foreach (TeamPlayer player in Game.LeftTeam.Members)
+			{
+				if (!player.IsGoalKeeper)
+				{
+					Place(player, player.transform.position + new Vector3(0, 0, 12), Vector3.right);
+				}
+			}
+		}
+
+		[Fact]
+		public void AKeepersSaveOfTheOpponentsShotReachesTheOpponent()
+		{
+			SmartFox opponent = OpponentAndKickOff();
+			FieldPlayersAside();
+			List<ISFSObject> kicks = Received(opponent, "ballKicked");
+			TeamPlayer keeper = Game.LeftTeam.GoalKeeper;
+			Place(keeper, new Vector3(-17, 0, 0), Vector3.right);
+
+			List<TrajectorySection> sections = Ball.Instance.Simulation.CreateCompleteTrajectory(new Vector3(-12, 0, 0), new Vector3(-8, 0.25f, 0));
+			SFSObject shot = new SFSObject();
+			shot.PutLong("kick_time", TimeManager.CurrentTime);
+			shot.PutInt("numSections", sections.Count);
+			shot.PutUtfString("effect", "charged_kick");
+			shot.PutBool("isCharged", true);
+			for (int i = 0; i < sections.Count; i++)
+			{
+				shot.PutByteArray(i.ToString(), new ByteArray { Bytes = sections[i].Pack() });
+			}
+			opponent.Send(new ExtensionRequest("sendBallKick", shot, opponent.LastJoinedRoom, false));
+			Until(() =>
+			{
+				opponent.ProcessEvents();
+				return kicks.Count > 0;
+			}, 250);
+
+			Vector3 saved = new TrajectorySection(kicks[0].GetByteArray("0").Bytes).InitialPosition;
+			Assert.True(Vector3.Distance(saved, keeper.transform.position) < 3f, "the ball sent from " + saved);
+			opponent.Disconnect();
+		}
+
+		[Fact]
+		public void ALooseBallTakenByBothSidesAtOnceEndsWithTheSameOwnerOnBoth()
+		{
+			SmartFox opponent = OpponentAndKickOff();
+			FieldPlayersAside();
+			List<ISFSObject> owners = Received(opponent, "ballNewOwner");
+			SFSObject take = new SFSObject();
+			take.PutInt("ownerId", (int)TeamPlayer.IDs.RightCaptain);
+
+			Ball.Instance.SetOwner(null);
+			Ball.Instance.SetOwner(Game.LeftTeam.Minion1);
+			opponent.Send(new ExtensionRequest("sendNewOwner", take, opponent.LastJoinedRoom, false));
+			int frames = 0;
+			Until(() =>
+			{
+				opponent.ProcessEvents();
+				return ++frames >= 25;
+			});
+
+			// The opponent's client holds the last owner it is told of, or its own.
+			ISFSObject last = owners.Count > 0 ? owners[owners.Count - 1] : take;
+			Assert.Equal((TeamPlayer.IDs)last.GetInt("ownerId"), Ball.Instance.GetOwner().ID);
+			opponent.Disconnect();
+		}
+
+		[Fact]
+		public void TheClockShowsTheTimeLeftOnTheServersClock()
+		{
+			SmartFox opponent = OpponentAndKickOff(4);
+			FieldPlayersAside();
+			Until(() =>
+			{
+				opponent.ProcessEvents();
+				return Game.GameClock.GetFormatedTime() == "0:02";
+			}, 250);
+			Until(() =>
+			{
+				opponent.ProcessEvents();
+				return Game.GoldenGoalActive;
+			}, 250);
+			Assert.Equal("0:00", Game.GameClock.GetFormatedTime());
 			opponent.Disconnect();
 		}
 
