@@ -12,10 +12,15 @@ namespace Host
 		public const string Login = "login";
 		public const string Lobby = "lobby";
 
-		/// <summary>"preload": the persistent controllers, the splash and the terms prompt, once.</summary>
+		/// <summary>"preload": the persistent controllers, the offline pages written once, the splash and
+		/// the terms prompt, once.</summary>
 		public static void BuildPreload()
 		{
 			MatchScenes.BuildPersistent();
+			SaveOneTime pages = Kit.Go("SaveOneTime").AddComponent<SaveOneTime>();
+			pages.XMLData = Resources.Load<TextAsset>("AllLangData");
+			pages.privacyHTMLData = Resources.Load<TextAsset>("Privacy");
+			pages.termsHTMLData = Resources.Load<TextAsset>("Terms");
 			GameObject uiRoot = Kit.Go("UI Root");
 			Kit.Go("Anchor", Kit.Go("Camera", uiRoot.transform).transform);
 			GameObject go = Kit.Inactive("PreloadController");
@@ -115,6 +120,7 @@ namespace Host
 			credits.CompanyName = Resources.Load<GameObject>("UI/CreditsCompanyName").GetComponent<CreditsCompanyName>();
 			credits.CallIn.eventReceiver = credits.gameObject;
 			credits.CallIn.callWhenFinished = "PopulateCredits";
+			credits.CallOut.callWhenFinished = "RemoveCredits";
 			Buttons(credits, "Back", "ShowPreviousScreen");
 
 			Popups(root);

@@ -1,5 +1,5 @@
 // The host program: it does the engine's part for the game's scripts (the frame loop, the objects of each
-// scene, the input) and prints what the game does. Modes: prototype.
+// scene, the input) and prints what the game does. Modes: prototype, match, online.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,8 +16,7 @@ namespace Host
 		{
 			if (p_args.Length == 0)
 			{
-				Console.Error.WriteLine("usage: host prototype [key:frames ...]   (keys: up, down, left, right, none; none given: read them from input)");
-				return 2;
+				return Usage();
 			}
 			Options options = new Options(p_args);
 			if (options.Has("--log"))
@@ -35,8 +34,15 @@ namespace Host
 					return RunMatch(options, true);
 				default:
 					Console.Error.WriteLine("unknown mode " + p_args[0]);
-					return 2;
+					return Usage();
 			}
+		}
+
+		private static int Usage()
+		{
+			Console.Error.WriteLine("usage: host prototype [key:frames | receive:TEAM:N | lose:TEAM:N ...]   (keys: up, down, left, right, none; none given: read them from input)");
+			Console.Error.WriteLine("       host match|online [--team T] [--captain C] [--country C] [--buttons] [--seed N] [--data DIR] [--director HOST:PORT] [--log]");
+			return 2;
 		}
 
 		/// <summary>Moves the ball with the arrow keys given as key:frames steps and prints the positions.</summary>
@@ -51,6 +57,12 @@ namespace Host
 				string[] parts = step.Trim().Split(':');
 				if (parts[0].Length == 0)
 				{
+					continue;
+				}
+				if (parts[0] == "receive" || parts[0] == "lose")
+				{
+					PrototypeTeamPlayer player = GameObject.Find(parts[1]).GetComponent<PrototypeTeam>().PlayerList[int.Parse(parts[2], CultureInfo.InvariantCulture)];
+					player.SendMessage(parts[0] == "receive" ? "ReceiveBall" : "LoseBall");
 					continue;
 				}
 				KeyCode key = ArrowKey(parts[0]);
@@ -77,12 +89,17 @@ namespace Host
 		/// menus to matchmaking, one match against the player the game server pairs, in real time.</summary>
 		private static int RunMatch(Options p_options, bool p_online)
 		{
-			MatchScenes.Director = p_options.Get("--director", null);
+			MatchScenes.Director = p_options.Get("--director", "127.0.0.1:8090");
 			EngineHost.PersistentDataPath = p_options.Get("--data", EngineHost.PersistentDataPath);
 			UnityEngine.Random.seed = int.Parse(p_options.Get("--seed", "1"), CultureInfo.InvariantCulture);
-			GameMapper.TeamName team = (GameMapper.TeamName)Enum.Parse(typeof(GameMapper.TeamName), p_options.Get("--team", "Ben10"), true);
-			GameMapper.CharacterName captain = (GameMapper.CharacterName)Enum.Parse(typeof(GameMapper.CharacterName), p_options.Get("--captain", "Ben"), true);
-			GameMapper.CountryName country = (GameMapper.CountryName)Enum.Parse(typeof(GameMapper.CountryName), p_options.Get("--country", "Brazil"), true);
+			GameMapper.TeamName team;
+			GameMapper.CharacterName captain;
+			GameMapper.CountryName country;
+			if (!Named(p_options, "--team", "Ben10", out team) || !Named(p_options, "--captain", "Ben", out captain, "Minion", "Goalkeeper")
+				|| !Named(p_options, "--country", "Brazil", out country))
+			{
+				return Usage();
+			}
 
 			Scenes.Install();
 			EngineHost.LoadScene(MenuScenes.Preload);
@@ -92,6 +109,24 @@ namespace Host
 			runner.PlayToEnd();
 			EngineHost.Quit();
 			return runner.Done ? 0 : 1;
+		}
+
+		/// <summary>The option's value as one of the enum's names (none of p_excluded, nor None); else prints
+		/// the names allowed.</summary>
+		private static bool Named<T>(Options p_options, string p_name, string p_default, out T p_value, params string[] p_excluded) where T : struct
+		{
+			List<string> allowed = new List<string>(Enum.GetNames(typeof(T)));
+			allowed.RemoveAll(name => name == "None" || Array.IndexOf(p_excluded, name) >= 0);
+			string given = p_options.Get(p_name, p_default);
+			string found = allowed.Find(name => string.Equals(name, given, StringComparison.OrdinalIgnoreCase));
+			if (found == null)
+			{
+				Console.Error.WriteLine("unknown " + p_name + " " + given + "; one of: " + string.Join(", ", allowed));
+				p_value = default(T);
+				return false;
+			}
+			p_value = (T)Enum.Parse(typeof(T), found);
+			return true;
 		}
 
 		private static IEnumerable<string> ReadLines()

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the menu screens. Show switches the screen on and plays its call-in; Hide plays its
-/// call-out, at whose end the screen switches off and tells UIController, which then shows the next
-/// screen. A screen without a call-in or call-out changes at once.
+/// call-out, at whose end the screen makes the call the scene gave the call-out (the credits'
+/// RemoveCredits), switches off and tells UIController, which then shows the next screen. A screen
+/// without a call-in or call-out changes at once.
 /// </summary>
 public class CopatoonScreen : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class CopatoonScreen : MonoBehaviour
 
 	public UIPlayAnimation CallIn;
 	public UIPlayAnimation CallOut;
+	private string m_callOutEnd;
 
 	public bool IsVisible
 	{
@@ -35,6 +37,10 @@ public class CopatoonScreen : MonoBehaviour
 			CallOutFinished();
 			return;
 		}
+		if (CallOut.callWhenFinished != "CallOutFinished")
+		{
+			m_callOutEnd = CallOut.callWhenFinished;
+		}
 		CallOut.eventReceiver = gameObject;
 		CallOut.callWhenFinished = "CallOutFinished";
 		CallOut.SendMessage("OnClick");
@@ -42,6 +48,10 @@ public class CopatoonScreen : MonoBehaviour
 
 	private void CallOutFinished()
 	{
+		if (!string.IsNullOrEmpty(m_callOutEnd))
+		{
+			SendMessage(m_callOutEnd);
+		}
 		gameObject.SetActive(false);
 		UIController.Instance.ScreenCallOutEnded();
 	}

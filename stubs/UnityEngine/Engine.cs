@@ -1,5 +1,6 @@
 // Part of the engine stand-in: the scene's objects, the frame loop (Start, fixed steps with physics,
-// Update, coroutines, Invoke, animation, LateUpdate, destruction, level loads) and Time.
+// Update, coroutines, Invoke, animation, LateUpdate, OnPreRender of the cameras' behaviours,
+// destruction, level loads) and Time.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -251,6 +252,15 @@ namespace UnityEngine
 				if (behaviour.enabled && behaviour.gameObject.IsLive && behaviour.m_started)
 				{
 					behaviour.Call("LateUpdate");
+				}
+			}
+
+			foreach (MonoBehaviour behaviour in LiveBehaviours())
+			{
+				Camera camera = behaviour.GetComponent<Camera>();
+				if (camera != null && camera.enabled && behaviour.enabled && behaviour.gameObject.IsLive)
+				{
+					behaviour.Call("OnPreRender");
 				}
 			}
 

@@ -62,7 +62,7 @@ namespace UnityEngine
 		public override bool Equals(object p_other)
 		{
 			Object other = p_other as Object;
-			if (other == null && p_other != null)
+			if ((object)other == null && p_other != null)
 			{
 				return false;
 			}

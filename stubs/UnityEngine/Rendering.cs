@@ -1,6 +1,6 @@
 // Stand-in for the engine's rendering types, plain data holders here: Renderer, MeshRenderer, Material,
 // Shader, Texture, Texture2D, Font, TextMesh, GUIText, Camera, Screen, LightmapSettings, RenderSettings,
-// QualitySettings. Nothing is drawn.
+// QualitySettings. Nothing is drawn; a TextMesh brings its MeshRenderer, as in the engine.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -169,6 +169,7 @@ namespace UnityEngine
 		public Material material = new Material((Shader)null);
 	}
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		public string text;

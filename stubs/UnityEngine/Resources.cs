@@ -1,7 +1,8 @@
 // Stand-in for the engine's Resources, TextAsset and ScriptableObject: Load reads
 // 001_Velririo/Resources/<path>.json (a prefab GameObject or a ScriptableObject's fields) or
-// .txt/.xml/.bytes/.html (a TextAsset); art (textures, clips, materials, fonts) is a blank placeholder;
-// anything else missing is null, as the engine answers.
+// .txt/.xml/.bytes/.html (a TextAsset); art (textures, clips, materials, fonts) is a blank placeholder,
+// also for an untyped load of an art file shipped blank (a font: .ttf); anything else missing is null,
+// as the engine answers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,10 @@ namespace UnityEngine
 					text.name = Path.GetFileName(p_path);
 					return text;
 				}
+			}
+			if (File.Exists(file + ".ttf") && p_type.IsAssignableFrom(typeof(Font)))
+			{
+				p_type = typeof(Font);
 			}
 			if (IsArt(p_type))
 			{

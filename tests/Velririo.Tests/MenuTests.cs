@@ -117,7 +117,7 @@ namespace Velririo.Tests
 		}
 
 		[Fact]
-		public void TheTermsPromptShowsOnceAndAcceptingIsRemembered()
+		public void TheTermsPromptShowsOnceWithItsOfflinePagesWrittenAndAcceptingIsRemembered()
 		{
 			Scenes.Install();
 			EngineHost.LoadScene(MenuScenes.Preload);
@@ -125,6 +125,12 @@ namespace Velririo.Tests
 			GameObject accept = GameObject.Find("AcceptButton");
 			Assert.NotNull(accept);
 			Assert.Equal("Terms of Use", GameObject.Find("TermsLabel").GetComponent<UILabel>().text);
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Privacy.html")));
+			Assert.Equal("Terms of Use", new Languages().langmeth[2]);
+			EngineHost.InternetReachability = NetworkReachability.NotReachable;
+			GameObject.Find("TermsButton").SendMessage("OnClick");
+			EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Assert.True(File.Exists(EtceteraAndroid.ShownPages[EtceteraAndroid.ShownPages.Count - 1].Substring("file:///".Length)));
 			accept.SendMessage("OnClick");
 			Frames(2);
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "TermsAccepted")));
@@ -210,6 +216,17 @@ namespace Velririo.Tests
 			WaitFor<CountrySelectionScreenController>();
 			Assert.Equal(13, GameProfileController.Instance.Data.ReportedAge);
 			Assert.True(GameProfileController.Instance.Data.UnlockMultiplayer);
+		}
+
+		[Fact]
+		public void HinduDigitsKeepTheNumbersOrder()
+		{
+			GameObject go = new GameObject("Year");
+			go.AddComponent<TextMesh>();
+			go.AddComponent<SetArabic3dTextHindu>().text = "2014";
+			Frames(1);
+			UnityArabicSupport.ArabicFixer.UseDefaultNumbers();
+			Assert.Equal("\u0662\u0660\u0661\u0664", go.GetComponent<TextMesh>().text);
 		}
 
 		[Fact]

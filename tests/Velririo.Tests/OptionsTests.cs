@@ -176,7 +176,7 @@ namespace Velririo.Tests
 		}
 
 		[Fact]
-		public void TheCreditsListFillsFromItsDataAndScrollsBackToTheOptions()
+		public void TheCreditsListFillsFromItsDataAndScrollsBackToTheOptionsAndFillsOnceAgainWhenReopened()
 		{
 			CreditsController credits = FromOptions<CreditsController>("Credits");
 			Frames(1);
@@ -185,7 +185,10 @@ namespace Velririo.Tests
 			Assert.Equal("VELRIRIO", content.GetChild(0).GetComponentInChildren<UILabel>().text);
 			Assert.Equal(Localization.Get("credits_art").ToUpper(), content.GetChild(3).GetComponent<CreditsItem>().Role.text);
 
-			WaitFor<CNScreenController>();
+			Click(WaitFor<CNScreenController>(), "Credits");
+			WaitFor<CreditsController>();
+			Frames(1);
+			Assert.Equal(4, content.childCount);
 		}
 
 		[Fact]
