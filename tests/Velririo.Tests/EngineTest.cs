@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,8 @@ namespace Velririo.Tests
 			EngineHost.SceneBuilder = null;
 			EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "velririo-tests-" + Guid.NewGuid().ToString("N"));
 			UnityEngine.Random.seed = 1;
+			// The profile outlives its controller in a static (GameProfileController.Data): no test's profile reaches the next.
+			typeof(GameProfileController).GetField("m_staticData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			m_log = (message, stack, type) =>
 			{
 				if (type == LogType.Exception)

@@ -10,12 +10,12 @@ namespace Velririo.Tests
 		public void ACleanLoadGoesThroughLoadLevelAndHandsItsParamsOn()
 		{
 			Scenes.Install();
-			LoadLevelController.LoadLevel("lobby", true, 7, "cup");
+			LoadLevelController.LoadLevel("cup", true, 7, "cup");
 			Frames(1);
 			Assert.Equal(LoadLevelController.LoadLevelSceneName, Application.loadedLevelName);
 
 			Frames(30);
-			Assert.Equal("lobby", Application.loadedLevelName);
+			Assert.Equal("cup", Application.loadedLevelName);
 			Assert.Equal(new object[] { 7, "cup" }, LoadLevelController.Params);
 		}
 

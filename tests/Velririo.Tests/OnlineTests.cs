@@ -94,27 +94,37 @@ namespace Velririo.Tests
 		[Fact]
 		public void TwoClientsPlayAMatchThroughTheServerToTheSameScoreAndTheRankingShowsTheirCountries()
 		{
+			List<string> lines = new List<string>();
+			Runner = new MatchRunner(lines.Add);
 			StartServer(8);
 			Process first = Client(MatchScenes.Director, "Brazil", "Ben10", "Ben");
-			Thread.Sleep(3000);
-			Process second = Client(MatchScenes.Director, "Japan", "Gumball", "Darwin");
 			System.Threading.Tasks.Task<string> firstOutput = first.StandardOutput.ReadToEndAsync();
-			string secondOutput = second.StandardOutput.ReadToEnd();
-			Assert.True(first.WaitForExit(120000) && second.WaitForExit(120000));
+			// The game here is the second client; it ends a golden goal by conceding.
+			BootToLobby();
+			Until(() => SmartFoxConnection.Instance.NetworkRegions != null && m_serverLog.ToString().Contains("queued"));
+			GameFlowController.Instance.IsSinglePlayer = false;
+			GameFlowController.Instance.SetPlayerTeam(GameMapper.TeamName.Gumball, GameMapper.CountryName.Japan, GameMapper.CharacterName.Darwin);
+			UIController.Instance.ShowScreen(UIController.UIScreen.Matchmaking);
+			Until(() => Runner.Finished || State == "GoldenGoal");
+			if (!Runner.Finished)
+			{
+				Game.ScoreGoal(Game.RightGoal);
+			}
+			Until(() => Runner.Finished);
+			Assert.True(first.WaitForExit(120000));
 
 			string firstScore = Regex.Match(firstOutput.Result, "final score: .*").Value;
 			Assert.StartsWith("final score: Ben10 ", firstScore);
-			Assert.Equal(firstScore, Regex.Match(secondOutput, "final score: .*").Value);
-			Match firstResult = Regex.Match(firstOutput.Result, "result: (won|lost) (\\d+) - (\\d+)");
-			Match secondResult = Regex.Match(secondOutput, "result: (won|lost) (\\d+) - (\\d+)");
-			Assert.NotEqual(firstResult.Groups[1].Value, secondResult.Groups[1].Value);
-			Assert.Equal(firstResult.Groups[2].Value, secondResult.Groups[3].Value);
+			Assert.Contains(firstScore, lines);
+			bool firstWon = Regex.Match(firstOutput.Result, "result: (won|lost)").Groups[1].Value == "won";
+			Assert.Equal(!firstWon, GameFlowController.Instance.PlayerWon);
 
+			EngineHost.Quit();
+			EngineHost.Reset();
 			BootToLobby();
 			Until(() => SmartFoxConnection.Instance.NetworkRegions != null);
 			UIController.Instance.ShowScreen(UIController.UIScreen.Ranking);
 			Until(() => GameFlowController.Instance.RankingLoaded && GameObject.Find("Item(Clone)") != null);
-			bool firstWon = firstResult.Groups[1].Value == "won";
 			Assert.Equal(firstWon ? 3 : 1, GameFlowController.Instance.Ranking[GameMapper.CountryName.Brazil]);
 			Assert.Equal(firstWon ? 1 : 3, GameFlowController.Instance.Ranking[GameMapper.CountryName.Japan]);
 			UILabel topCountry = GameObject.Find("Item(Clone)").transform.Find("Country").GetComponent<UILabel>();

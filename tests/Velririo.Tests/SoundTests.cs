@@ -14,6 +14,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void ASoundPlaysByKeyWithTheTablesVolumeAndLoopAndItsFollowerComesNext()
 		{
+			MatchScenes.BuildPersistent();
 			string id = SoundManager.PlaySound("whistle");
 			AudioSource whistle = GameObject.Find(id).GetComponent<AudioSource>();
 			Assert.True(SoundManager.IsPlaying(id));
@@ -35,6 +36,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void TurningASoundTypeOffSilencesItAndBackOnRestoresIt()
 		{
+			MatchScenes.BuildPersistent();
 			GameObject go = new GameObject("Crowd");
 			go.SetActive(false);
 			go.AddComponent<AudioSource>();
