@@ -76,7 +76,7 @@ namespace Host
 			GameObject accept = GameObject.Find("AcceptButton");
 			if (accept != null)
 			{
-				m_print("terms: accepted");
+				m_print("terms: " + GameObject.Find("AgreementLabel").GetComponent<UILabel>().text + " - accepted");
 				accept.SendMessage("OnClick");
 			}
 			CopatoonScreen screen = StableScreen();

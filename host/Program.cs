@@ -91,6 +91,14 @@ namespace Host
 		{
 			MatchScenes.Director = p_options.Get("--director", "127.0.0.1:8090");
 			EngineHost.PersistentDataPath = p_options.Get("--data", EngineHost.PersistentDataPath);
+			// The system language is the machine's (LANG, e.g. ar_EG.UTF-8 for Arabic), English when it has none;
+			// numbers are written as everywhere else in the host's output.
+			SystemLanguage language;
+			if (Enum.TryParse(new CultureInfo(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName).EnglishName, out language))
+			{
+				EngineHost.SystemLanguage = language;
+			}
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			UnityEngine.Random.seed = int.Parse(p_options.Get("--seed", "1"), CultureInfo.InvariantCulture);
 			GameMapper.TeamName team;
 			GameMapper.CharacterName captain;
