@@ -19,13 +19,19 @@ namespace Velririo.Tests
 			get { return Game == null ? string.Empty : Game.GetComponent<PlayMakerFSM>().ActiveStateName; }
 		}
 
-		/// <summary>Starts the first cup match of the team and plays until the game controller is in p_state.</summary>
-		protected void StartMatch(string p_state = "Playing", float p_duration = 90f)
+		/// <summary>The persistent controllers, the local profile loaded, and the controllers that read it.</summary>
+		protected static void Persistent()
 		{
 			Scenes.Install();
 			MatchScenes.BuildPersistent();
 			GameProfileController.Instance.LoadProfileLocal();
 			MatchScenes.BuildProfileReaders();
+		}
+
+		/// <summary>Starts the first cup match of the team and plays until the game controller is in p_state.</summary>
+		protected void StartMatch(string p_state = "Playing", float p_duration = 90f)
+		{
+			Persistent();
 			GameFlowController.Instance.SetPlayerTeam(GameMapper.TeamName.Ben10, GameMapper.CountryName.Brazil, GameMapper.CharacterName.Ben);
 			GameFlowController.Instance.SetupCup();
 			GameFlowController.Instance.StartMatch();

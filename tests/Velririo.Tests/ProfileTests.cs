@@ -20,16 +20,6 @@ namespace Velririo.Tests
 			return (Profile.Achievements & (int)p_achievement) != 0;
 		}
 
-		/// <summary>The persistent controllers with the achievements, and the local profile loaded.</summary>
-		private void Persistent()
-		{
-			Scenes.Install();
-			MatchScenes.BuildPersistent();
-			GameProfileController.Instance.LoadProfileLocal();
-			MatchScenes.BuildProfileReaders();
-			Frames(1);
-		}
-
 		[Fact]
 		public void TheProfileItsSettingsAndAchievementsAreSavedAndLoadedBackAtTheNextStart()
 		{
@@ -94,6 +84,7 @@ namespace Velririo.Tests
 		public void CountedAchievementsUnlockAtTheirThresholdAndAreKeptReportedAndShown()
 		{
 			Persistent();
+			Frames(1);
 			Profile.MatchesWonMultiplayer = 49;
 			Profile.MultiplayerMatchesWonByGoldenGoal = 9;
 			GameEventController.FireEvent(GameEventType.MatchWon);
@@ -136,6 +127,7 @@ namespace Velririo.Tests
 		public void EventAchievementsUnlockOnTheirEventOnly()
 		{
 			Persistent();
+			Frames(1);
 			GameEventController.FireEvent(GameEventType.MatchWon);
 			Assert.False(Unlocked(Achievement.KeeperOfDistance));
 			Assert.False(Unlocked(Achievement.IAmNumberOne));
@@ -149,6 +141,7 @@ namespace Velririo.Tests
 		public void TheChampionsBadgeNeedsEveryCaptainOnMobileAndTheWebBadgeStaysOff()
 		{
 			Persistent();
+			Frames(1);
 			for (int captain = 1; captain < 7; captain++)
 			{
 				Profile.CaptainsCompleted[captain] = true;

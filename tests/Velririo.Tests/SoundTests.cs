@@ -59,10 +59,7 @@ namespace Velririo.Tests
 		[Fact]
 		public void TheVoiceOverOfATeamAndALanguagePicksItsClips()
 		{
-			Scenes.Install();
-			MatchScenes.BuildPersistent();
-			GameProfileController.Instance.LoadProfileLocal();
-			MatchScenes.BuildProfileReaders();
+			Persistent();
 			GameFlowController.Instance.SetPlayerTeam(GameMapper.TeamName.Gumball, GameMapper.CountryName.Japan, GameMapper.CharacterName.Darwin);
 			Localization.language = "Portuguese";
 			GameProfileController.Instance.Language = 1;
