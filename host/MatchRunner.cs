@@ -1,6 +1,7 @@
 // The host's part during a match: it plays frames, gives the key the human's kick-off waits for, steers
-// the human's selected player with the arrow keys, taps the tutorial away as a player would, and prints
-// what the game does (kick-offs, goals with their scorer and the score, golden goal, the final score).
+// the human's selected player with the arrow keys (switching with the pass key), taps the tutorial away
+// as a player would, and prints what the game does (kick-offs, goals with their scorer and the score,
+// golden goal, the final score).
 using System;
 using UnityEngine;
 
@@ -15,6 +16,7 @@ namespace Host
 		private int m_right;
 		private bool m_goldenGoal;
 		private bool m_keyHeld;
+		private bool m_switchHeld;
 		private int m_frame;
 
 		/// <summary>When set, the player works the on-screen buttons blindly, in a fixed rhythm: a tap on
@@ -23,7 +25,8 @@ namespace Host
 		public bool Buttons;
 
 		/// <summary>When set, the player steers the selected player with the arrow keys while the ball is in
-		/// play: toward the ball, and with the ball toward the opposing goal.</summary>
+		/// play: onto the ball, and with the ball toward the opposing goal; without the ball, it taps the pass
+		/// key (a switch) when a teammate is nearer the ball.</summary>
 		public bool Steer;
 
 		public MatchRunner(Action<string> p_print)
@@ -88,15 +91,23 @@ namespace Host
 		{
 			TeamPlayer player = p_game.SelectedPlayer;
 			Vector3 way = Vector3.zero;
+			bool switchPlayer = false;
 			if (player != null && (m_state == "Playing" || m_state == "GoldenGoal"))
 			{
 				Goal goal = p_game.PlayerTeam.IsLeftTeam ? p_game.RightGoal : p_game.LeftGoal;
-				way = (Ball.Instance.GetOwner() == player ? goal.transform.position : Ball.Instance.transform.position) - player.transform.position;
+				Vector3 ball = Ball.Instance.transform.position;
+				way = (Ball.Instance.GetOwner() == player ? goal.transform.position : ball) - player.transform.position;
+				TeamPlayer nearest = p_game.PlayerTeam.GetNearestTeamPlayerFromBall(player);
+				switchPlayer = !m_switchHeld && Ball.Instance.GetOwner() != player && nearest != null
+					&& Vector3.Distance(nearest.transform.position, ball) < Vector3.Distance(player.transform.position, ball);
 			}
-			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -1f);
-			EngineHost.SetKey(KeyCode.RightArrow, way.x > 1f);
-			EngineHost.SetKey(KeyCode.UpArrow, way.z > 1f);
-			EngineHost.SetKey(KeyCode.DownArrow, way.z < -1f);
+			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -0.3f);
+			EngineHost.SetKey(KeyCode.RightArrow, way.x > 0.3f);
+			EngineHost.SetKey(KeyCode.UpArrow, way.z > 0.3f);
+			EngineHost.SetKey(KeyCode.DownArrow, way.z < -0.3f);
+			// The pass key as the configuration names it, read as InputController parsed it.
+			EngineHost.SetKey((KeyCode)typeof(InputController).GetField("Button1KeyCode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(InputController.Instance), switchPlayer);
+			m_switchHeld = switchPlayer;
 		}
 
 		private void PressButtons()
