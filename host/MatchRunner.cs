@@ -19,6 +19,9 @@ namespace Host
 		private bool m_switchHeld;
 		private int m_frame;
 
+		/// <summary>The pass key as the configuration names it, read as InputController parsed it.</summary>
+		private static readonly System.Reflection.FieldInfo s_passKey = typeof(InputController).GetField("Button1KeyCode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
 		/// <summary>When set, the player works the on-screen buttons blindly, in a fixed rhythm: a tap on
 		/// the pass button (a pass, or a switch to the player nearest the ball), then the kick button held
 		/// for most of a second (a charged kick, or a tackle).</summary>
@@ -96,17 +99,17 @@ namespace Host
 			{
 				Goal goal = p_game.PlayerTeam.IsLeftTeam ? p_game.RightGoal : p_game.LeftGoal;
 				Vector3 ball = Ball.Instance.transform.position;
-				way = (Ball.Instance.GetOwner() == player ? goal.transform.position : ball) - player.transform.position;
+				bool owner = Ball.Instance.GetOwner() == player;
+				way = (owner ? goal.transform.position : ball) - player.transform.position;
 				TeamPlayer nearest = p_game.PlayerTeam.GetNearestTeamPlayerFromBall(player);
-				switchPlayer = !m_switchHeld && Ball.Instance.GetOwner() != player && nearest != null
+				switchPlayer = !m_switchHeld && !owner && nearest != null
 					&& Vector3.Distance(nearest.transform.position, ball) < Vector3.Distance(player.transform.position, ball);
 			}
 			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -0.3f);
 			EngineHost.SetKey(KeyCode.RightArrow, way.x > 0.3f);
 			EngineHost.SetKey(KeyCode.UpArrow, way.z > 0.3f);
 			EngineHost.SetKey(KeyCode.DownArrow, way.z < -0.3f);
-			// The pass key as the configuration names it, read as InputController parsed it.
-			EngineHost.SetKey((KeyCode)typeof(InputController).GetField("Button1KeyCode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(InputController.Instance), switchPlayer);
+			EngineHost.SetKey((KeyCode)s_passKey.GetValue(InputController.Instance), switchPlayer);
 			m_switchHeld = switchPlayer;
 		}
 
