@@ -28,8 +28,9 @@ namespace Host
 		public bool Buttons;
 
 		/// <summary>When set, the player steers the selected player with the arrow keys while the ball is in
-		/// play: onto the ball, and with the ball toward the opposing goal; without the ball, it taps the pass
-		/// key (a switch) when a teammate is nearer the ball.</summary>
+		/// play: toward the ball, and with the ball toward the opposing goal. Without Buttons it steers right
+		/// onto the ball and, without the ball, taps the pass key (a switch) when a teammate is nearer the
+		/// ball; with Buttons the pass button's taps do the switching.</summary>
 		public bool Steer;
 
 		public MatchRunner(Action<string> p_print)
@@ -102,13 +103,14 @@ namespace Host
 				bool owner = Ball.Instance.GetOwner() == player;
 				way = (owner ? goal.transform.position : ball) - player.transform.position;
 				TeamPlayer nearest = p_game.PlayerTeam.GetNearestTeamPlayerFromBall(player);
-				switchPlayer = !m_switchHeld && !owner && nearest != null
+				switchPlayer = !Buttons && !m_switchHeld && !owner && nearest != null
 					&& Vector3.Distance(nearest.transform.position, ball) < Vector3.Distance(player.transform.position, ball);
 			}
-			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -0.3f);
-			EngineHost.SetKey(KeyCode.RightArrow, way.x > 0.3f);
-			EngineHost.SetKey(KeyCode.UpArrow, way.z > 0.3f);
-			EngineHost.SetKey(KeyCode.DownArrow, way.z < -0.3f);
+			float deadZone = Buttons ? 1f : 0.3f;
+			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -deadZone);
+			EngineHost.SetKey(KeyCode.RightArrow, way.x > deadZone);
+			EngineHost.SetKey(KeyCode.UpArrow, way.z > deadZone);
+			EngineHost.SetKey(KeyCode.DownArrow, way.z < -deadZone);
 			EngineHost.SetKey((KeyCode)s_passKey.GetValue(InputController.Instance), switchPlayer);
 			m_switchHeld = switchPlayer;
 		}
