@@ -102,9 +102,12 @@ namespace Host
 				Vector3 ball = Ball.Instance.transform.position;
 				bool owner = Ball.Instance.GetOwner() == player;
 				way = (owner ? goal.transform.position : ball) - player.transform.position;
-				TeamPlayer nearest = p_game.PlayerTeam.GetNearestTeamPlayerFromBall(player);
-				switchPlayer = !Buttons && !m_switchHeld && !owner && nearest != null
-					&& Vector3.Distance(nearest.transform.position, ball) < Vector3.Distance(player.transform.position, ball);
+				if (!Buttons && !m_switchHeld && !owner)
+				{
+					TeamPlayer nearest = p_game.PlayerTeam.GetNearestTeamPlayerFromBall(player);
+					switchPlayer = nearest != null
+						&& Vector3.Distance(nearest.transform.position, ball) < Vector3.Distance(player.transform.position, ball);
+				}
 			}
 			float deadZone = Buttons ? 1f : 0.3f;
 			EngineHost.SetKey(KeyCode.LeftArrow, way.x < -deadZone);
