@@ -60,7 +60,7 @@ public class AchievementController : MonoBehaviour
 		
 		foreach(AchievementCondition achievement in m_achievements)
 		{
-			success = success && achievementSet.Add(achievement.AchievementID);
+			success = achievementSet.Add(achievement.AchievementID) && success;
 		}
 		
 		if(!success)
@@ -207,7 +207,8 @@ public class AchievementController : MonoBehaviour
 
 	void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.U))
+		// The debug key is for development builds only: it clears the saved achievements.
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.U))
 		{
 			DebugAchievements();
 		}

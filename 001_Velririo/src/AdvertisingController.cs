@@ -80,6 +80,7 @@ public class AdvertisingController : MonoBehaviour
 			{
 				SetTexture(p_slot, www.texture);
 			}
+			www.Dispose();
 		}
 	}
 
@@ -93,6 +94,7 @@ public class AdvertisingController : MonoBehaviour
 			{
 				SetTexture(p_slot, www.texture);
 			}
+			www.Dispose();
 		}
 	}
 

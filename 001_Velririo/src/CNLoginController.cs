@@ -29,6 +29,7 @@ public class CNLoginController : MonoBehaviour
 	
 	private void Login()
 	{
+		CNProfileLoader.Instance.OnProfileLoaded -= Logged;
 		CNProfileLoader.Instance.OnProfileLoaded += Logged;
 		Application.ExternalCall("AchievementModule.onOpenWindow", "login");
 	}

@@ -252,13 +252,11 @@ public class CNProfileController : MonoBehaviour
 				string response = m_con.text;
 				JsonData data = null;
 				
-				// This parse is outside the try block, so malformed JSON throws here and ends the
-				// coroutine before m_con is cleared. After that, every save is refused until more
-				// than 10 failures reset it.
-				data = JsonMapper.ToObject (response);
-				
 				try
 				{
+					// Malformed JSON is caught below, so m_con is still cleared for the next save.
+					data = JsonMapper.ToObject (response);
+					
 					if (data != null && data["version"] != null)
 					{
 						Debug.Log ("SaveProfileRoutine Response: " + response);
@@ -537,14 +535,14 @@ public class CNProfileController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// This returns the part after the first '='. For "TEGid=abc=d" it returns "abc", and input
+	/// This returns everything after the first '='. For "TEGid=abc=d" it returns "abc=d", and input
 	/// with no '=' is returned unchanged.
 	/// </summary>
 	private string ParseJSResult (string p_data)
 	{
 		if (!string.IsNullOrEmpty (p_data))
 		{
-			string[] data = p_data.Split ('=');
+			string[] data = p_data.Split (new char[] { '=' }, 2);
 			
 			if (data.Length > 1)
 			{

@@ -237,6 +237,10 @@ public class CNProfileLoader : MonoBehaviour
 			Debug.LogError("User is not logged in.");
 		}
 
+		if(con != null)
+		{
+			con.Dispose();
+		}
 		ProfileLoaded(profileLoaded);
 	}
 	

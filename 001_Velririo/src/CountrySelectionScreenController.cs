@@ -36,9 +36,9 @@ public class CountrySelectionScreenController : CopatoonScreen
     public void CountryClicked (GameMapper.CountryName p_country)
     {
         GameFlowController.Instance.PlayerTeam.Country = p_country;
-        // Moving back to page 0 only updates the arrows; the panel itself is not tweened back.
+        // The panel is tweened back to page 0, so the screen opens there next time.
         m_currentScreen = 0;
-        VerifyArrows();
+        DoTween();
         ShowNextScreen ();
     }
 

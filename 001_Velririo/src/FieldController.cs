@@ -34,7 +34,8 @@ public class FieldController : MonoBehaviour
                 m_instance = FindObjectOfType(typeof(FieldController)) as FieldController;
 				if (m_instance == null)
 				{
-					GameObject instance = Instantiate(Resources.Load("FieldController")) as GameObject;
+					Object prefab = Resources.Load("FieldController");
+					GameObject instance = prefab != null ? Instantiate(prefab) as GameObject : null;
                     if (instance != null)
                     {
                         m_instance = instance.GetComponent<FieldController>();

@@ -288,13 +288,12 @@ public class FieldGrid
 	/// <param name="p_worldPosition">P_world position.</param>
 	public Vector2 WorldToGrid(Vector3 p_worldPosition)
 	{
-		// These clamped results are overwritten on the next lines, so the conversion is unclamped.
-		// Positions off the field give negative coordinates or ones at or above the limits.
+		// Positions off the field are clamped onto it first, so the result is always inside the grid.
 		float px = Mathf.Clamp(p_worldPosition.x, this.WorldLimits[0].x, this.WorldLimits[1].x - 1);
 		float py = Mathf.Clamp(p_worldPosition.z, this.WorldLimits[0].z, this.WorldLimits[1].z - 1);
 		
-		px = p_worldPosition.x - m_worldLimits[0].x;
-		py = p_worldPosition.z - m_worldLimits[0].z;
+		px = px - m_worldLimits[0].x;
+		py = py - m_worldLimits[0].z;
 		
 		// Fractional cell coordinates are returned. Example: x = 7.5 with a cell width of 2 and a
 		// minimum of 0 gives 3.75. Callers truncate them.
@@ -386,10 +385,9 @@ public class FieldGrid
 		int y = (int)(p_position.y);
 		int minX = x - 1 < 0 ? x : x - 1;
 		int minY = y - 1 < 0 ? y : y - 1;
-		// The check is against the limit, not limit-1, so the last column or row can produce an
-		// index one past the edge.
-		int maxX = x + 1 > m_gridLimits.x ? x : x + 1;
-		int maxY = y + 1 > m_gridLimits.y ? y : y + 1;
+		// The last column or row has no neighbour past the edge.
+		int maxX = x + 1 >= m_gridLimits.x ? x : x + 1;
+		int maxY = y + 1 >= m_gridLimits.y ? y : y + 1;
 		
 		for (int i = minX; i <= maxX; ++i)
 		{

@@ -64,7 +64,7 @@ public class FieldGridDrawer : MonoBehaviour
 		{
 			for(int j = 0; j < gridSize.y; ++j)
 			{
-				GameObject square = GameObject.CreatePrimitive(PrimitiveType.Plane);
+				GameObject square = GameObject.CreatePrimitive(PrimitiveType.Quad);
 				
 				GameObject text = new GameObject();
 				text.transform.parent = square.transform;

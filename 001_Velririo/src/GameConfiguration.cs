@@ -184,10 +184,9 @@ public class GameConfiguration
 
                     case "intro-image-timer-sec":
                         {
-                            // float.Parse uses the current culture, so a value such as "2.5" may
-                            // fail on a comma-decimal locale; any parse error lands in the catch
-                            // below.
-                            IntroImageTimer = float.Parse(parameter.InnerText);
+                            // The file writes decimals with a point, whatever the machine's
+                            // locale; any parse error lands in the catch below.
+                            IntroImageTimer = float.Parse(parameter.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         }
 

@@ -162,7 +162,7 @@ public class GameController : UnityEngine.MonoBehaviour {
         else {
             gameObject.AddComponent<NetworkBall>();
         }
-        if(GameFlowController.Instance.IsSinglePlayer) {
+        if(IsSinglePlayer) {
             UnityEngine.Object.DestroyObject(SelectedOpponentGizmo.gameObject);
         }
     }

@@ -34,7 +34,7 @@ public class GameProfile : ScriptableObject
 
     public int ReportedAge;
 
-    public bool[] CaptainsCompleted;
+    public bool[] CaptainsCompleted = new bool[System.Enum.GetValues(typeof(GameMapper.CharacterName)).Length];
     
     public int GoalsScoredMultiplayer;
     public int MatchesWonMultiplayer;
@@ -183,7 +183,7 @@ public class GameProfile : ScriptableObject
     {
         StringBuilder s = new StringBuilder();
 
-        // Throws if CaptainsCompleted is null, which holds before the first Reset.
+        // A profile starts with one flag per captain, so there is always an array to list.
         s.AppendLine("CAPTAINS: " + CaptainsCompleted.Length);
         for (int i = 0; i < CaptainsCompleted.Length; ++i)
         {

@@ -257,8 +257,8 @@ public class GameProfileController : MonoBehaviour
 
     private void Update()
     {  
-        // Nothing is saved on a timer until the tutorial is complete.
-        if (!Data.TutorialComplete)
+        // Nothing is saved on a timer until the tutorial is complete; a missing profile is reported below.
+        if (Data != null && !Data.TutorialComplete)
         {
             return;
         }
@@ -274,10 +274,10 @@ public class GameProfileController : MonoBehaviour
                 return;
             }
 
+            // The seconds played since the last save are added to those of earlier sessions.
+            Data.PlayTime += m_timer;
             m_timer = 0;
 
-            // This makes PlayTime equal Time.time, the seconds since this run started.
-            Data.PlayTime += (Time.time - Data.PlayTime);
             SaveProfile();
         }
     }

@@ -46,6 +46,7 @@ public class Languages : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(" Error in localizationfile:  " + e);
+            return setTextlist;
         }
 
         // Each pass reads two lines, one in the condition and one into line. k counts passes, so
@@ -71,11 +72,7 @@ public class Languages : MonoBehaviour
                         for (int n = 0; n < 5; n++)
                         {
                             // ArabicFixer reshapes the text so Arabic letters display joined.
-                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[0]));
-                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[1]));
-                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[2]));
-                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[3]));
-                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[4]));
+                            setTextlist.Add(ArabicSupport.ArabicFixer.Fix(saperaterarry[n]));
                         }
                     }
                     else

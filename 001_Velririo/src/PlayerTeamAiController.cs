@@ -111,9 +111,12 @@ public class PlayerTeamAiController : AiController {
 					}
 				}
 				
-				// bestOption stays null when every teammate is already marking someone.
-				_playerMarkingMap[bestOption] = _playerMarkingMap[selectedPlayer];
-				_playerMarkingMap[selectedPlayer] = null;
+				// bestOption stays null when every teammate is already marking someone; the selected
+				// player then keeps its mark.
+				if(bestOption != null) {
+					_playerMarkingMap[bestOption] = _playerMarkingMap[selectedPlayer];
+					_playerMarkingMap[selectedPlayer] = null;
+				}
 			}
 		}
 		else {

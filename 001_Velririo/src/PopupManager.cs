@@ -69,6 +69,12 @@ public class PopupManager : MonoBehaviour
 
 	void Update()
 	{
+		// The test keys are for development builds only.
+		if (!Debug.isDebugBuild)
+		{
+			return;
+		}
+
 		if (Input.GetKeyDown(KeyCode.P))
 		{
 			ShowConfirmation("Alo?", "ClosePopup", "Test2", gameObject);
@@ -147,12 +153,14 @@ public class PopupManager : MonoBehaviour
 	public void ShowPopup (PopupInfo popupInfo)
 	{
 		ShowPopup (popupInfo.Type);
-		// This assumes ShowPopup produced a window; if the type has no config, _currentPopup keeps
-		// the previous popup or is null.
-		PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>() as PopupControl;
-		if (currentPopupControl)
+		// If the type has no config, no window was made and _currentPopup is null.
+		if (_currentPopup != null)
 		{
-			currentPopupControl.SetInfo(popupInfo);
+			PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>() as PopupControl;
+			if (currentPopupControl)
+			{
+				currentPopupControl.SetInfo(popupInfo);
+			}
 		}
 	}
 
@@ -179,6 +187,7 @@ public class PopupManager : MonoBehaviour
 		}
 		else
 		{
+			_currentPopup = null;
 			Debug.LogWarning("PopupType " + p_type + " could not be found!");
 		}
 	}
@@ -229,8 +238,7 @@ public class PopupManager : MonoBehaviour
 
 		ShowPopup (popup.Type);
 
-		// Unlike ShowPopup(PopupInfo), this checks for null, but a stale popup from an earlier
-		// call can still receive the info.
+		// If the type has no config, no window was made and _currentPopup is null.
 		if (_currentPopup != null)
 		{
 			PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>() as PopupControl;

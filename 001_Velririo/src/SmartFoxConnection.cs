@@ -168,6 +168,10 @@ public class SmartFoxConnection : MonoBehaviour
 		if(m_smartFox != null)
 		{
 			RemoveListeners();
+			if(m_smartFox.IsConnected)
+			{
+				m_smartFox.Disconnect();
+			}
 		}
 		
 		m_smartFox = new SmartFox();
@@ -301,9 +305,9 @@ public class SmartFoxConnection : MonoBehaviour
 			
 			Debug.Log("Logged in successfully");
 			m_isLoged = true;
+			NetworkManager.Instance.Initialize();
+			NetworkManager.Instance.GetScoreList();
 		}
-		NetworkManager.Instance.Initialize();
-		NetworkManager.Instance.GetScoreList();
 	}
 	
 	/// <summary>

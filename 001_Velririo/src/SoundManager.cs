@@ -402,7 +402,8 @@ public class SoundManager : MonoBehaviour
 		m_playingSoundsDictionary.Add(source.gameObject.name, source);
 		source.Stop(); // just in case there's an issue with removing the audio
 		
-		float itemLength = item.Clip.length;
+		// A source played at another speed than 1 lasts the clip's length over that speed.
+		float itemLength = item.Clip.length / p_speed;
 		
 		if(string.IsNullOrEmpty(item.FollowedBy))
 		{
@@ -426,6 +427,7 @@ public class SoundManager : MonoBehaviour
 			item = GetByKey(followKey);
 			if(item == null)
 			{
+				SoundStoppage(source);
 				yield break;
 			}
 			
@@ -438,6 +440,7 @@ public class SoundManager : MonoBehaviour
 			{
 				if(m_playingThisFrame.Contains(item))
 				{
+					SoundStoppage(source);
 					yield break;
 				}
 				
@@ -452,8 +455,8 @@ public class SoundManager : MonoBehaviour
 			volumeControl.Volume = item.Volume;
 			AudioSource source2 = volumeControl.SourcesToConsider[0];
 			
-			source2.clip = item.Clip;
-			source2.loop = item.Loop;
+			SetAudioSource(source2, item);
+			source2.pitch = p_speed;
 			
 			source2.gameObject.name = GetSourceID(followKey);
 			m_playingSoundsDictionary.Add(source2.gameObject.name, source2);
@@ -468,6 +471,16 @@ public class SoundManager : MonoBehaviour
 			source.PlayScheduled(AudioSettings.dspTime);
 			source.SetScheduledEndTime(AudioSettings.dspTime + itemLength);
 			source2.PlayScheduled(AudioSettings.dspTime + itemLength);
+
+			// Each source goes back to the pool once it has played; a looping follow-up stays out
+			// until stopped.
+			yield return new WaitForSeconds(itemLength);
+			SoundStoppage(source);
+			if(!item.Loop)
+			{
+				yield return new WaitForSeconds(item.Clip.length / p_speed);
+				SoundStoppage(source2);
+			}
 		}
 	}
 	

@@ -122,9 +122,10 @@ public class TimeManager : MonoBehaviour {
       ++m_pingCount;
     }
 
-    // Slots not yet filled are still 0 and count toward the median until 20 samples are stored.
-    // Sorting a copy keeps the ring buffer order.
-    double[] deltas = (double[])m_pingValues.Clone();
+    // Only the samples stored so far count; until 20 are in they fill the first slots. Sorting a
+    // copy keeps the ring buffer order.
+    double[] deltas = new double[m_pingCount];
+    System.Array.Copy(m_pingValues, deltas, m_pingCount);
     System.Array.Sort(deltas);
     double median = DetermineMedianPing(deltas);
 

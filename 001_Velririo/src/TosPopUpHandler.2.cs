@@ -30,7 +30,7 @@ public class TosPopUpHandler : MonoBehaviour {
 
 		// Only the file's existence marks acceptance; it is created empty and File.Create
 		// overwrites an existing one.
-		File.Create(Application.persistentDataPath+"/"  + "TermsAccepted" );
+		File.Create(Application.persistentDataPath+"/"  + "TermsAccepted" ).Close();
 		Application.LoadLevel(sceneToLoad);
 	
 	}

@@ -125,6 +125,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		/// <summary>The host runs the game as a release build.</summary>
+		public static bool isDebugBuild { get { return false; } }
+
 		public static void Log(object p_message) { Application.Log(Text(p_message), string.Empty, LogType.Log); }
 		public static void Log(object p_message, Object p_context) { Log(p_message); }
 		public static void LogWarning(object p_message) { Application.Log(Text(p_message), string.Empty, LogType.Warning); }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,32 @@ namespace Velririo.Tests
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 			return port;
+		}
+
+		/// <summary>An HTTP server on p_port of this machine answering each request with the bytes
+		/// p_answer gives for its path.</summary>
+		protected static HttpListener Serve(int p_port, Func<string, byte[]> p_answer)
+		{
+			HttpListener server = new HttpListener();
+			server.Prefixes.Add("http://127.0.0.1:" + p_port + "/");
+			server.Start();
+			new Thread(delegate()
+			{
+				while (server.IsListening)
+				{
+					try
+					{
+						HttpListenerContext context = server.GetContext();
+						byte[] body = p_answer(context.Request.Url.AbsolutePath);
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+					catch (HttpListenerException)
+					{
+					}
+				}
+			}) { IsBackground = true }.Start();
+			return server;
 		}
 
 		public virtual void Dispose()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -36,6 +37,19 @@ namespace Velririo.Tests
 			Assert.Equal("127.0.0.1:8090", configuration.ServiceDirector);
 			Assert.Equal("A", configuration.Button1);
 			Assert.Equal("S", configuration.Button2);
+
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				configuration = Fresh();
+				Assert.True(configuration.LoadFromXml(ConfigXml().Replace(">4<", ">2.5<")));
+				Assert.Equal(2.5f, configuration.IntroImageTimer);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

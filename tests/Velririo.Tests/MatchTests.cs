@@ -86,6 +86,28 @@ namespace Velririo.Tests
 		}
 
 		[Fact]
+		public void AShotSlidingIntoACornerBouncesOffBothWallsAndStaysOnTheField()
+		{
+			StartMatch();
+			System.Collections.Generic.List<TrajectorySection> sections = Ball.Instance.Simulation.CreateCompleteTrajectory(new Vector3(20, 0, 30), new Vector3(15, 0.25f, 8));
+			TrajectorySection last = sections[sections.Count - 1];
+			Assert.Equal(3, sections.Count);
+			Assert.False(last.HasCollision);
+			Assert.InRange(last.FinalPosition.x, -20f, 20f);
+			Assert.InRange(last.FinalPosition.z, -12f, 12f);
+		}
+
+		[Fact]
+		public void TheFieldGridKeepsAdjacentCellsAndOffFieldPositionsInsideTheGrid()
+		{
+			FieldGrid grid = new FieldGrid(new Vector3(-20, 0, -12), new Vector3(20, 0, 12), new Vector2(8, 5));
+			Assert.Equal(new[] { new Vector2(6, 3), new Vector2(6, 4), new Vector2(7, 3), new Vector2(7, 4) }, grid.GetAdjacentPositions(new Vector2(7, 4)));
+			Rect corner = grid.WorldToRect(new Vector3(25, 0, 15));
+			Assert.Equal(20f, corner.xMax);
+			Assert.Equal(12f, corner.yMax);
+		}
+
+		[Fact]
 		public void APassReachesTheTeammateInFront()
 		{
 			StartMatch();

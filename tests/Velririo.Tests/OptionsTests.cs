@@ -74,28 +74,14 @@ namespace Velririo.Tests
 		{
 			int port = FreePort();
 			List<string> requested = new List<string>();
-			HttpListener server = new HttpListener();
-			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			server.Start();
-			new Thread(delegate()
+			HttpListener server = Serve(port, delegate(string p_path)
 			{
-				while (server.IsListening)
+				lock (requested)
 				{
-					try
-					{
-						HttpListenerContext context = server.GetContext();
-						lock (requested)
-						{
-							requested.Add(context.Request.Url.AbsolutePath);
-						}
-						context.Response.OutputStream.Write(new byte[] { 137, 80, 78, 71 }, 0, 4);
-						context.Response.Close();
-					}
-					catch (HttpListenerException)
-					{
-					}
+					requested.Add(p_path);
 				}
-			}) { IsBackground = true }.Start();
+				return new byte[] { 137, 80, 78, 71 };
+			});
 			string config = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "config.xml")).Replace("127.0.0.1:8091", "127.0.0.1:" + port);
 			int from = config.IndexOf("<sponsor>");
 			int to = config.IndexOf("</sponsor>") + "</sponsor>".Length;
@@ -158,9 +144,16 @@ namespace Velririo.Tests
 			Assert.Same(first, WindowsManager.Instance.CurrentWindow);
 			Assert.Equal(-29f, background.localPosition.z);
 
-			EngineHost.SetKey(KeyCode.C, true);
-			Frames(1);
-			EngineHost.SetKey(KeyCode.C, false);
+			// The pop-up test keys (C closes the top one, P opens one) are for development builds only.
+			foreach (KeyCode key in new[] { KeyCode.C, KeyCode.P })
+			{
+				EngineHost.SetKey(key, true);
+				Frames(1);
+				EngineHost.SetKey(key, false);
+				Frames(20);
+				Assert.Same(first, WindowsManager.Instance.CurrentWindow);
+			}
+			PopupManager.Instance.ClosePopup();
 			Frames(20);
 			Assert.Null(WindowsManager.Instance.CurrentWindow);
 			Assert.False(background.gameObject.activeSelf);

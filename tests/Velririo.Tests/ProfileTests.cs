@@ -135,6 +135,32 @@ namespace Velririo.Tests
 			GameEventController.FireEvent(GameEventType.FinishSinglePlayerMode);
 			Assert.True(Unlocked(Achievement.KeeperOfDistance));
 			Assert.True(Unlocked(Achievement.IAmNumberOne));
+
+			// The achievements' debug key (U) is for development builds only.
+			EngineHost.SetKey(KeyCode.U, true);
+			Frames(1);
+			EngineHost.SetKey(KeyCode.U, false);
+			Assert.Equal((int)(Achievement.KeeperOfDistance | Achievement.IAmNumberOne), Profile.Achievements);
+		}
+
+		[Fact]
+		public void PlayTimeAddsUpAcrossSessionsAndAFreshProfileOrAControllerWithoutOneDoesNotThrow()
+		{
+			GameProfile fresh = new GameProfile();
+			fresh.Reset();
+			Assert.Equal(System.Enum.GetValues(typeof(GameMapper.CharacterName)).Length, fresh.CaptainsCompleted.Length);
+			GameObject bare = new GameObject("BareProfileController");
+			bare.AddComponent<GameProfileController>();
+			Frames(2);
+			Object.Destroy(bare);
+			Frames(1);
+
+			Persistent();
+			Profile.TutorialComplete = true;
+			Profile.PlayTime = 100;
+			Frames(1002);
+			Assert.InRange(Profile.PlayTime, 120.0, 121.0);
+			Assert.InRange((double)JsonMapper.ToObject(PlayerPrefs.GetString("GameProfile"))["PlayTime"], 120.0, 121.0);
 		}
 
 		[Fact]
@@ -251,6 +277,45 @@ namespace Velririo.Tests
 				Assert.Equal(5, service.Version);
 				Assert.Equal(43, (int)JsonMapper.ToObject(service.Profile)["RankPoints"]);
 				Assert.Equal(JsonMapper.ToJson(Profile), service.Profile);
+			}
+		}
+
+		[Fact]
+		public void ASaveAnsweredWithoutJsonEndsSoTheNextSaveCanBeSent()
+		{
+			LoggedOut();
+			CNProfileController.TEGid = "player1";
+			CNProfileController.AUTHid = "a1";
+			CNProfileController.AUTHPass = "p1";
+			CNProfileController.ProfileLoaded = true;
+			int port = FreePort();
+			int requests = 0;
+			System.Net.HttpListener server = Serve(port, delegate(string p_path)
+			{
+				System.Threading.Interlocked.Increment(ref requests);
+				return System.Text.Encoding.UTF8.GetBytes("<html>Bad Gateway</html>");
+			});
+			try
+			{
+				Singleton<GameConfiguration>.Instance.LoadFromXml("<server-configuration><server-base-address>http://127.0.0.1:" + port + "/profile</server-base-address></server-configuration>");
+				Persistent();
+				CNProfileController.Instance.Initialize();
+				Frames(1);
+				for (int save = 1; save <= 2; save++)
+				{
+					CNProfileController.Instance.SaveUserInformation(false);
+					for (int i = 0; i < 1000 && (requests < save || CNProfileController.Instance.Saving); i++)
+					{
+						Frames(1);
+						System.Threading.Thread.Sleep(5);
+					}
+					Assert.Equal(save, requests);
+					Assert.False(CNProfileController.Instance.Saving);
+				}
+			}
+			finally
+			{
+				server.Stop();
 			}
 		}
 

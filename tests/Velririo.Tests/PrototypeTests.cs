@@ -70,5 +70,34 @@ namespace Velririo.Tests
 			HashSet<Vector2> attackerCells = new HashSet<Vector2>(PrototypeFieldGrid.GetAttackerPositions(ballCell, false));
 			Assert.Contains(PrototypeFieldGrid.WorldToGrid(Team(0).PlayerList[1].MovePosition), attackerCells);
 		}
+
+		[Fact]
+		public void TheGridMapsFromItsLowerLimitAndFindsANegativeMaximumAndTheDrawerAndControllerAreMadeWhenMissing()
+		{
+			PrototypeFieldGrid grid = new PrototypeFieldGrid();
+			for (int i = 0; i < PrototypeFieldGrid.GridLimits.x; i++)
+			{
+				for (int j = 0; j < PrototypeFieldGrid.GridLimits.y; j++)
+				{
+					grid[i, j] = -10 - i - j;
+				}
+			}
+			Assert.Equal(new Vector2(0, 0), grid.FindClosestMaximum(new Vector2(5, 2)));
+
+			PrototypeFieldGrid.SetWorldLimits(new Vector3(100, 0, -30), new Vector3(160, 0, 0));
+			try
+			{
+				Assert.Equal(new Vector2(3, 1), PrototypeFieldGrid.WorldToGrid(new Vector3(135, 0, -15)));
+				Assert.Equal(new Vector3(135, 0, -15), PrototypeFieldGrid.GridToWorld(new Vector2(3, 1)));
+			}
+			finally
+			{
+				PrototypeFieldGrid.SetWorldLimits(Vector3.zero, new Vector3(60, 0, 30));
+			}
+
+			EngineHost.Reset();
+			PrototypeFieldGridDrawer.Instance.ColorCell(5, 2, new Color(0, 0.9f, 0.9f, 0));
+			Assert.Empty(PrototypeGameController.Instance.Teams);
+		}
 	}
 }

@@ -27,6 +27,13 @@ namespace Velririo.Tests
 			Assert.False(SoundManager.IsPlaying(id));
 			Assert.True(SoundManager.IsPlaying(cheer));
 			Assert.Equal(0.8f, GameObject.Find(cheer).GetComponent<AudioSource>().volume);
+			Frames(100);
+			Assert.Null(GameObject.Find(id));
+			Assert.Null(GameObject.Find(cheer));
+
+			string slowClick = SoundManager.PlaySound("ui_click", false, null, 0.5f);
+			Frames(15);
+			Assert.True(SoundManager.IsPlaying(slowClick));
 
 			AudioSource crowd = GameObject.Find(SoundManager.PlaySound("crowd_loop")).GetComponent<AudioSource>();
 			Assert.True(crowd.loop);

@@ -75,9 +75,9 @@ namespace Velririo.Prototype
 		public Vector2 FindClosestMaximum(Vector2 p_fromPosition)
 		{
 			// Find max value
-			int max = 0;
-			// max starts at 0, so when every cell is zero or below, the search targets the zero
-			// cells.
+			int max = int.MinValue;
+			// max starts below every score, so when every cell is negative, the search targets the
+			// highest of them.
 			foreach (int val in m_grid)
 			{
 				if (val > max)
@@ -176,9 +176,10 @@ namespace Velririo.Prototype
 			float worldPosX = Mathf.Clamp(p_worldPosition.x, WorldLimits[0].x, WorldLimits[1].x - 1);
 			float worldPosZ = Mathf.Clamp(p_worldPosition.z, WorldLimits[0].z, WorldLimits[1].z - 1);
 
-			// Index is position over cell width: x = 25 with 10-wide cells gives 2.
-			int gridPosX = (int)(worldPosX / ((WorldLimits[1].x - WorldLimits[0].x) / GridLimits.x));
-			int gridPosY = (int)(worldPosZ / ((WorldLimits[1].z - WorldLimits[0].z) / GridLimits.y));
+			// Index is the offset from the lower limit over cell width: x = 25 with 10-wide cells
+			// from 0 gives 2.
+			int gridPosX = (int)((worldPosX - WorldLimits[0].x) / ((WorldLimits[1].x - WorldLimits[0].x) / GridLimits.x));
+			int gridPosY = (int)((worldPosZ - WorldLimits[0].z) / ((WorldLimits[1].z - WorldLimits[0].z) / GridLimits.y));
 
 			return new Vector2(gridPosX, gridPosY);
 		}
@@ -191,17 +192,17 @@ namespace Velririo.Prototype
 			float cellWidth = ((WorldLimits[1].x - WorldLimits[0].x) / GridLimits.x);
 			float cellHeight = ((WorldLimits[1].z - WorldLimits[0].z) / GridLimits.y);
 
-			// This is the cell centre rounded down: cell (2,1) gives (25, 0, 15).
-			float worldPosX = Mathf.Floor(gridPosX * cellWidth + cellWidth/2);
+			// This is the cell centre rounded down, from the lower limit: cell (2,1) gives (25, 0, 15).
+			float worldPosX = WorldLimits[0].x + Mathf.Floor(gridPosX * cellWidth + cellWidth/2);
 			float worldPosY = 0;
-			float worldPosZ = Mathf.Floor(gridPosY * cellHeight + cellHeight/2);
+			float worldPosZ = WorldLimits[0].z + Mathf.Floor(gridPosY * cellHeight + cellHeight/2);
 
 			return new Vector3(worldPosX, worldPosY, worldPosZ);
 		}
 
 		/// <summary>
-		/// Returns the 3 × 3 block around the cell, including the cell itself. The upper end can
-		/// reach GridLimits, and the indexer clamps such writes onto the edge cell.
+		/// Returns the 3 × 3 block around the cell, including the cell itself, cut at the grid's
+		/// edges.
 		/// </summary>
 		public static Vector2[] GetAdjacentPositions(Vector2 p_position)
 		{
@@ -211,8 +212,8 @@ namespace Velririo.Prototype
 			int adjStartX = (posX - 1) >= 0 ? posX - 1 : posX;
 			int adjStartY = (posY - 1) >= 0 ? posY - 1 : posY;
 
-			int adjEndX = (posX + 1) > GridLimits.x ? posX : posX + 1;
-			int adjEndY = (posY + 1) > GridLimits.y ? posY : posY + 1;
+			int adjEndX = (posX + 1) >= GridLimits.x ? posX : posX + 1;
+			int adjEndY = (posY + 1) >= GridLimits.y ? posY : posY + 1;
 
 			List<Vector2> ret = new List<Vector2>();
 			for (int i = adjStartX; i <= adjEndX; i++)

@@ -86,10 +86,12 @@ namespace Velririo.Prototype
 			Vector3 cellDims = new Vector3(dims.x/grid.x, 0.0f, dims.z/grid.y);
 			Vector3 cellTranslation = new Vector3(cellDims.x * gridPivot.x, cellDims.y * gridPivot.y, cellDims.z * gridPivot.z);
 
-			GameObject gridParent = GridViewParent;
-			// The parent sits half a cell in and is scaled to one cell, so child (i,0,j) lands on
-			// the cell centre. For 10 × 10 cells, (2,1) is at (25,0,15), matching GridToWorld.
-			gridParent.transform.position = cellTranslation;
+			// A drawer created on demand has no parent set, so its cells go under its own object.
+			GameObject gridParent = GridViewParent != null ? GridViewParent : gameObject;
+			// The parent sits half a cell in from the lower limit and is scaled to one cell, so child
+			// (i,0,j) lands on the cell centre. For 10 × 10 cells, (2,1) is at (25,0,15), matching
+			// GridToWorld.
+			gridParent.transform.position = PrototypeFieldGrid.WorldLimits[0] + cellTranslation;
 			gridParent.transform.localScale = cellDims;
 
 			for (int i = 0; i < grid.x; i++)

@@ -37,6 +37,12 @@ namespace Velririo.Prototype
 		/// </summary>
 		private void Awake()
 		{
+			// A controller created on demand has no teams to colour.
+			if (Teams == null || Teams.Length < 2)
+			{
+				return;
+			}
+
 			// Set team colors
 			foreach (PrototypeTeamPlayer player in Teams[0].PlayerList)
 			{
