@@ -236,17 +236,7 @@ public class PopupManager : MonoBehaviour
 		popup.Title = p_title;
 		popup.Message = p_message;
 
-		ShowPopup (popup.Type);
-
-		// If the type has no config, no window was made and _currentPopup is null.
-		if (_currentPopup != null)
-		{
-			PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>() as PopupControl;
-			if (currentPopupControl)
-			{
-				currentPopupControl.SetInfo(popup);
-			}
-		}
+		ShowPopup (popup);
 	}
 
 	public void ShowTutorial (string p_message, string p_title)
