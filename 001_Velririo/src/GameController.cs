@@ -151,16 +151,16 @@ public class GameController : UnityEngine.MonoBehaviour {
         m_gameEnded = false;
         m_gameEndWarned = false;
         m_kickoffTeam = LeftTeam;
-        UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(BallPrefab);
-        gameObject.SetActive(true);
-        gameObject.name = "Ball";
+        UnityEngine.GameObject ballObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(BallPrefab);
+        ballObject.SetActive(true);
+        ballObject.name = "Ball";
         // The ball component type fixes single or network ball behaviour for the whole match, so
         // IsSinglePlayer must be settled before this runs.
         if(IsSinglePlayer) {
-            gameObject.AddComponent<Ball>();
+            ballObject.AddComponent<Ball>();
         }
         else {
-            gameObject.AddComponent<NetworkBall>();
+            ballObject.AddComponent<NetworkBall>();
         }
         if(IsSinglePlayer) {
             UnityEngine.Object.DestroyObject(SelectedOpponentGizmo.gameObject);
@@ -366,23 +366,23 @@ public class GameController : UnityEngine.MonoBehaviour {
     /// single-player SinglePlayerSetkickoffPosition does this.
     /// </summary>
     public void SetKickOffPosition() {
-        Team myTeam = GetKickoffTeam();
-        if(PlayerTeam == myTeam) {
-            Ball.Instance.SetOwner(myTeam.Captain);
+        Team kickoffTeam = GetKickoffTeam();
+        if(PlayerTeam == kickoffTeam) {
+            Ball.Instance.SetOwner(kickoffTeam.Captain);
         }
         PlayerTeam.SetState(Team.States.KICKOFF);
-        bool kickOffOnMyTeam = myTeam == PlayerTeam;
+        bool kickOffOnMyTeam = kickoffTeam == PlayerTeam;
         PlayerTeam.StartPositions(kickOffOnMyTeam);
         PlayerTeam.GetOpposingTeam().StartPositions(!kickOffOnMyTeam);
         ChangeSelectedPlayer(PlayerTeam.Captain);
         // Input is enabled only for the side that has the kick-off.
-        InputController.Enable(myTeam == PlayerTeam);
+        InputController.Enable(kickoffTeam == PlayerTeam);
         if(this.IsSinglePlayer) {
-            SinglePlayerSetkickoffPosition(!(myTeam == PlayerTeam));
+            SinglePlayerSetkickoffPosition(!(kickoffTeam == PlayerTeam));
         }
         else {
             ChangeSelectedOpponent(PlayerTeam.GetOpposingTeam().Captain);
-            if(myTeam != PlayerTeam) {
+            if(kickoffTeam != PlayerTeam) {
                 Ball.Instance.SetOwner(PlayerTeam.GetOpposingTeam().Captain);
             }
         }
@@ -577,14 +577,14 @@ public class GameController : UnityEngine.MonoBehaviour {
     /// <summary>
     /// A null team sets both teams to neutral.
     /// </summary>
-    public void UpdateTeamStates(Team m_attackingTeam = null) {
-        if(m_attackingTeam == null) {
+    public void UpdateTeamStates(Team p_attackingTeam = null) {
+        if(p_attackingTeam == null) {
             LeftTeam.SetState(Team.States.NEUTRAL);
             RightTeam.SetState(Team.States.NEUTRAL);
         }
         else {
-            m_attackingTeam.SetState(Team.States.ATTACKING);
-            m_attackingTeam.GetOpposingTeam().SetState(Team.States.DEFENDING);
+            p_attackingTeam.SetState(Team.States.ATTACKING);
+            p_attackingTeam.GetOpposingTeam().SetState(Team.States.DEFENDING);
         }
     }
 
