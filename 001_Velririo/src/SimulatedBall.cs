@@ -613,14 +613,14 @@ public class SimulatedBall : MonoBehaviour
   {
     Vector3 groundFrictionAcceleartion = p_originalTrajectory.InitialVelocity.normalized * -GroundSlideCoeficient;
 
-    Vector3 newParabolaStart = new Vector3(0, 0, 0);
-    // This is the sliding velocity at the moment of collision, v0 + a·t, not a position.
-    newParabolaStart.x = p_originalTrajectory.InitialVelocity.x + groundFrictionAcceleartion.x * (p_originalTrajectory.TimeTotal - p_originalTrajectory.TimeEndDelta);
-    newParabolaStart.z = p_originalTrajectory.InitialVelocity.z + groundFrictionAcceleartion.z * (p_originalTrajectory.TimeTotal - p_originalTrajectory.TimeEndDelta);
+    Vector3 collisionVelocity = new Vector3(0, 0, 0);
+    // This is the sliding velocity at the moment of collision, v0 + a·t.
+    collisionVelocity.x = p_originalTrajectory.InitialVelocity.x + groundFrictionAcceleartion.x * (p_originalTrajectory.TimeTotal - p_originalTrajectory.TimeEndDelta);
+    collisionVelocity.z = p_originalTrajectory.InitialVelocity.z + groundFrictionAcceleartion.z * (p_originalTrajectory.TimeTotal - p_originalTrajectory.TimeEndDelta);
 
     Vector3 position = GetSlideCollisionPos(p_originalTrajectory, p_originalTrajectory.TimeTotal - p_originalTrajectory.TimeEndDelta);
     return CalculateSlideInfo(
-        GetColisionVelocity(newParabolaStart, p_collisionPlaneNormal, p_insideGoal),
+        GetColisionVelocity(collisionVelocity, p_collisionPlaneNormal, p_insideGoal),
         position,
         p_insideGoal);
   }
@@ -756,8 +756,7 @@ public class SimulatedBall : MonoBehaviour
     // This reflects the velocity about the wall normal and scales it. For (4,0,0) against the
     // normal (-1,0,0), the result is (-4,0,0)·0.5 = (-2,0,0). Inside a goal the scale is 0.2, so
     // the ball stays close to the net.
-    Vector3 resultVelocity = energyLoss * (p_velocity - 2 * Vector3.Dot(p_velocity, p_planeNormal) * p_planeNormal);
-    return resultVelocity;
+    return energyLoss * (p_velocity - 2 * Vector3.Dot(p_velocity, p_planeNormal) * p_planeNormal);
   }
 
   // Returns true if the ball is inside one of the goals, can call the goal event through p_callGoalEvent
