@@ -262,7 +262,7 @@ public class FieldGrid
 		Vector2 closestSpace = Vector2.zero;
 		// The best score is the highest value of cell value minus world distance, so high-valued
 		// cells can beat nearer ones. It starts at MinValue, so the first entry always wins.
-		float minDistanceSpace = float.MinValue;
+		float bestScore = float.MinValue;
 
 		foreach (Vector2 position in m_positiveList)
 		{
@@ -270,11 +270,11 @@ public class FieldGrid
 			int y = (int)(position.y);
 
 
-			float distance = m_intGrid[x, y] - Vector3.Distance(p_fromPosition, GridToWorld(position));
-			if (distance > minDistanceSpace)
+			float score = m_intGrid[x, y] - Vector3.Distance(p_fromPosition, GridToWorld(position));
+			if (score > bestScore)
 			{
 				closestSpace = position;
-				minDistanceSpace = distance;
+				bestScore = score;
 			}
 		}
 		
