@@ -154,7 +154,7 @@ public abstract class TeamPlayer : MonoBehaviour
 			m_isPassTarget = value;
 			// Only one player is the static pass target at a time; setting false clears it, even
 			// if another player holds it.
-			CurrentPassTarget = (value == true) ? this as TeamPlayer : null;
+			CurrentPassTarget = (value == true) ? this : null;
 		}
 	}
 
