@@ -168,12 +168,12 @@ public abstract partial class AiController : MonoBehaviour {
 
 	protected virtual void Update() 
 	{
-		FieldPlayer currentBallOwner = _ballOwner;
+		FieldPlayer previousBallOwner = _ballOwner;
 
 		_ballOwner = Ball.Instance.GetOwner() as FieldPlayer;
 
 		// Check if ball owner changed, and is Team is defending, reassign marking logic.
-		if (_ballOwner != currentBallOwner && _ownTeam.CurrentState == Team.States.DEFENDING) {
+		if (_ballOwner != previousBallOwner && _ownTeam.CurrentState == Team.States.DEFENDING) {
 			AssignDefensiveRoles();
 		}
 	}
@@ -212,17 +212,17 @@ public abstract partial class AiController : MonoBehaviour {
 		Vector3 goalPosition = new Vector3(_ownGoalX, 0, 0);
 
 		Vector3 gkToGoalVector = (_opposingGoal.transform.position - goalPosition).normalized;
-		Vector3 ballVectorFromGoalPosition = Ball.Instance.transform.position;
+		Vector3 ballPosition = Ball.Instance.transform.position;
 
 		// Angle between goal-to-ball and goal-to-opposing-goal; the sign flips below put the
 		// keeper on the ball's side of that line.
-		float intersectionAngle = Vector3.Angle(ballVectorFromGoalPosition - goalPosition, gkToGoalVector);
+		float intersectionAngle = Vector3.Angle(ballPosition - goalPosition, gkToGoalVector);
 
-		if (ballVectorFromGoalPosition.x < goalPosition.x) {
+		if (ballPosition.x < goalPosition.x) {
 			intersectionAngle *= -1;
 		}
 
-		if (ballVectorFromGoalPosition.z > goalPosition.z) {
+		if (ballPosition.z > goalPosition.z) {
 			intersectionAngle *= -1;
 		}
 
