@@ -113,7 +113,7 @@ public class ComputerTeamAiController : AiController
 		}
 
 		// ball owner grid shall be updated around where the ball is
-		m_ballOwnerGrid.ResetPositive(-10);
+		m_ballOwnerGrid.ResetPositive(c_invalidPosition);
 
 		// ball owner best value choose and give a negative value around it (to avoid
 		// taking second best spot because of so many possibilities)
@@ -125,12 +125,12 @@ public class ComputerTeamAiController : AiController
 		{
 			for (int j = (int)(ballOwnerCell.y) - 1; j < (int)(ballOwnerCell.y) + 2; j++)
 			{
-				m_ballOwnerGrid[i, j] = 10;
+				m_ballOwnerGrid[i, j] = c_availablePosition;
 			}
 		}
 		// The owner's own cell is negative, so the search never picks standing still. This must
 		// come after the 3x3 fill, or the fill would overwrite it.
-		m_ballOwnerGrid[ballOwnerCell] = -10;
+		m_ballOwnerGrid[ballOwnerCell] = c_invalidPosition;
 
 		// sides values are always negative
 		int up = 0;
@@ -139,8 +139,8 @@ public class ComputerTeamAiController : AiController
 		int down = (int)(m_ballOwnerGrid.GridLimits.y) - 1;
 		for (int i = 0; i < (int)(m_ballOwnerGrid.GridLimits.x); ++i)
 		{
-			m_ballOwnerGrid[i, up] = -10;
-			m_ballOwnerGrid[i, down] = -10;
+			m_ballOwnerGrid[i, up] = c_invalidPosition;
+			m_ballOwnerGrid[i, down] = c_invalidPosition;
 		}
 
 		// opposing players values are always negative
@@ -165,7 +165,7 @@ public class ComputerTeamAiController : AiController
 			{
 				for (int k = bottom; k <= top; k++)
 				{
-					m_ballOwnerGrid[j, k] = -10;
+					m_ballOwnerGrid[j, k] = c_invalidPosition;
 				}
 			}
 		}
