@@ -417,14 +417,14 @@ public class GameFlowController : MonoBehaviour
 	/// </summary>
 	public void ToggleInGameMute()
 	{
-		bool mute = !(GameProfileController.Instance.Data.Sound || GameProfileController.Instance.Data.Music);
+		bool isMuted = !(GameProfileController.Instance.Data.Sound || GameProfileController.Instance.Data.Music);
 
 		if (!m_previousMusicSetting && !m_previousSfxSetting) {
 			m_previousMusicSetting = true;
 			m_previousSfxSetting = true;
 		}
 
-		if (mute) {
+		if (isMuted) {
 			GameProfileController.Instance.Music = m_previousMusicSetting;
 			GameProfileController.Instance.Sound = m_previousSfxSetting;
 			MuteMusic(!m_previousMusicSetting);

@@ -396,14 +396,14 @@ public class NetworkManager : MonoBehaviour {
     for (int i = 0; i < scores.Size(); i++) {
       score = (SFSObject)scores.GetElementAt(i);
       country = (GameMapper.CountryName)score.GetInt("country");
-      int c = score.GetInt("score");
+      int countryScore = score.GetInt("score");
       if (GameFlowController.Instance.Ranking.ContainsKey(country)) {
-        GameFlowController.Instance.Ranking[country] = c;
+        GameFlowController.Instance.Ranking[country] = countryScore;
       } else {
-        GameFlowController.Instance.Ranking.Add(country, c);
+        GameFlowController.Instance.Ranking.Add(country, countryScore);
       }
 
-      gamesCount += c;
+      gamesCount += countryScore;
     }
     // RankingLoaded is set only when at least one country is present. An empty array leaves it
     // unchanged.

@@ -62,7 +62,7 @@ public class UIController : MonoBehaviour
     {
         // Always true, so the branch keeping only the object named "title_mobile" is the one that
         // runs; the else branch is never reached.
-        bool check2 = true;
+        bool isMobile = true;
         if (Instance == null)
         {
             Instance = this;
@@ -82,7 +82,7 @@ public class UIController : MonoBehaviour
             
             if (screenType == UIScreen.MainMenu)
             {
-                if (check2)
+                if (isMobile)
                 {
                     if (script.gameObject.name != "title_mobile")
                     {

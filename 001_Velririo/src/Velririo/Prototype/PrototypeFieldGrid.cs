@@ -110,18 +110,18 @@ namespace Velririo.Prototype
 			float closestDistance = Vector2.Distance(p_fromPosition, closestPosition);
 			
 			// The comparison is strict, so on ties the first cell in X-then-Y order wins.
-			foreach (Vector2 p_position in gridPositions)
+			foreach (Vector2 position in gridPositions)
 			{
 				// Same position, ignore
-				if (closestPosition == p_position)
+				if (closestPosition == position)
 				{
 					continue;
 				}
 
-				float distance = Vector2.Distance(p_fromPosition, p_position);
+				float distance = Vector2.Distance(p_fromPosition, position);
 				if (distance < closestDistance)
 				{
-					closestPosition = p_position;
+					closestPosition = position;
 					closestDistance = distance;
 				}
 			}
