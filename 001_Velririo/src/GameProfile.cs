@@ -59,7 +59,7 @@ public class GameProfile : ScriptableObject
 
         DebugLog("Creating new Profile.");
         
-        this.ResetTime = (float)Time.time;
+        this.ResetTime = Time.time;
         this.name = "profile@" + this.ResetTime;
 
         this.TutorialComplete = false;
@@ -91,7 +91,7 @@ public class GameProfile : ScriptableObject
         DebugLog("[UPDATE FROM] " + this.ToString());
         DebugLog("[UPDATE TO] " + p);
 
-        this.CopyTime = (float)Time.time;
+        this.CopyTime = Time.time;
         this.name = "profile@" + this.CopyTime;
 
         this.TutorialComplete = p.TutorialComplete;

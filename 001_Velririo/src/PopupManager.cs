@@ -156,7 +156,7 @@ public class PopupManager : MonoBehaviour
 		// If the type has no config, no window was made and _currentPopup is null.
 		if (_currentPopup != null)
 		{
-			PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>() as PopupControl;
+			PopupControl currentPopupControl = _currentPopup.GetComponent<PopupControl>();
 			if (currentPopupControl)
 			{
 				currentPopupControl.SetInfo(popupInfo);

@@ -104,7 +104,7 @@ public class TimeManager : MonoBehaviour {
     CalculateAveragePing(ping);
 
     double latency = m_averagePing / 2.0;
-    m_lastServerTime = (double)timeValue + latency;
+    m_lastServerTime = timeValue + latency;
     m_lastLocalTime = LocalTime;
 
     if (m_pingCount >= m_averagePingCount) {
@@ -184,7 +184,7 @@ public class TimeManager : MonoBehaviour {
     }
 
     // If the input is empty this gives NaN, and NaN fails the <= 0 check in the caller.
-    return total / (double)deltas.Length;
+    return total / deltas.Length;
   }
 
 
