@@ -193,16 +193,16 @@ public class AchievementController : MonoBehaviour
 	{
 		GameProfileController.Instance.Data.Achievements = 0;
 		
-		int achievementID = Instance.m_debugAchievementIndex++;
+		int achievementIndex = Instance.m_debugAchievementIndex++;
 
-		Instance.m_achievements[achievementID].DebugAchievementUnlocked();
+		Instance.m_achievements[achievementIndex].DebugAchievementUnlocked();
 		
 		if(Instance.m_debugAchievementIndex >= Instance.m_achievements.Length)
 		{
 			Instance.m_debugAchievementIndex = 0;
 		}
 		
-		Debug.Log("Achievement unlocked by debug: " + Instance.m_achievements[achievementID].BadgeName);
+		Debug.Log("Achievement unlocked by debug: " + Instance.m_achievements[achievementIndex].BadgeName);
 	}
 
 	void Update()

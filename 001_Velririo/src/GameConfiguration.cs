@@ -192,21 +192,21 @@ public class GameConfiguration
 
                     case "sponsor":
                         {
-                            foreach (XmlNode parameter1 in parameter.ChildNodes)
+                            foreach (XmlNode slot in parameter.ChildNodes)
                             {
-                                switch (parameter1.Name)
+                                switch (slot.Name)
                                 {
                                     case "LoadingSlot":
                                         {
                                             // Slots are appended, so loading twice duplicates
                                             // every sponsor entry.
-                                            AdvertisingLoadingSlot.Add(parameter1.InnerText);
+                                            AdvertisingLoadingSlot.Add(slot.InnerText);
                                             break;
 
                                         }
                                     case "FieldSlot":
                                         {
-                                            AdvertisingFieldSlots.Add(parameter1.InnerText);
+                                            AdvertisingFieldSlots.Add(slot.InnerText);
                                             break;
 
                                         }

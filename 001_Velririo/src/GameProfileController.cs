@@ -235,24 +235,24 @@ public class GameProfileController : MonoBehaviour
             return;
         }
 
-        string deserialzedData = PlayerPrefs.GetString("GameProfile");
+        string serializedProfile = PlayerPrefs.GetString("GameProfile");
         try
         {
             // The setter copies into the existing profile; a failure leaves the fields as they
             // were before the Reset below.
-            Data = JsonMapper.ToObject<GameProfile>(deserialzedData);
+            Data = JsonMapper.ToObject<GameProfile>(serializedProfile);
         }
         catch (System.Exception ex)
         {
             DebugLog(ex.Message);
             DebugLog("Invalid Data:");
-            DebugLog(deserialzedData);
+            DebugLog(serializedProfile);
             Data.Reset();
             SaveProfileLocal();
         }
 
         DebugLog("Profile Loaded!");
-        DebugLog(deserialzedData);
+        DebugLog(serializedProfile);
     }
 
     private void Update()
