@@ -57,8 +57,7 @@ public class FieldController : MonoBehaviour
 		Collider collider = GetFieldCollider(p_choice);
 		// Checks the axis-aligned bounds, not the collider's real shape, so rotated or curved
 		// areas count their empty corners as inside.
-		bool isInside = (collider.bounds.Contains(p_point));
-		return isInside;
+		return collider.bounds.Contains(p_point);
 	}
     
 	public static Vector3 GetClosestPointInside (Vector3 p_point, FieldColliderChoice p_choice)

@@ -79,7 +79,7 @@ public class FieldGridDrawer : MonoBehaviour
 				tm.color = Color.white;
 				tm.text = "0";
 				
-				Vector3 position = new Vector3((float)i,0, (float)j);
+				Vector3 position = new Vector3(i,0, j);
 				Quaternion rotation = Quaternion.Euler(new Vector3(90,0,0));
 				Vector3 scale = Vector3.one;
 				

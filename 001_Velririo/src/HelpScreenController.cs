@@ -60,16 +60,14 @@ public class HelpScreenController : CopatoonScreen
 		m_image.MakePixelPerfect ();
 		
 		// Formats the text
-		string instruction = Localization.Get ("help_instruction_" + m_currentStep);
-		m_instruction.text = instruction;
+		m_instruction.text = Localization.Get ("help_instruction_" + m_currentStep);
 		// For Arabic the text is wrapped to the label width first, and then the line order is
 		// reversed.
 		if (Localization.language.Equals ("Arabic"))
 		{
 			string cleanInstruction;
 			bool wasCleaned = NGUIText.WrapText (m_instruction.text, out cleanInstruction, true);
-			string reversedInstruction = ReverseLines(cleanInstruction);
-			m_instruction.text = reversedInstruction;
+			m_instruction.text = ReverseLines(cleanInstruction);
 		}
 		m_pages.text = (m_currentStep + 1) + "/" + m_totalSteps;
 		

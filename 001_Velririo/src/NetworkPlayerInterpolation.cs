@@ -157,7 +157,6 @@ public class NetworkPlayerInterpolation : MonoBehaviour
 		float newx = ax*t*t*t + bx*t*t + cx*t + dx; 
 		float newy = ay*t*t*t + by*t*t + cy*t + dy;
 		
-		Vector3 t_vec = new Vector3(newx, 0, newy);
-		return t_vec;
+		return new Vector3(newx, 0, newy);
 	}
 }
