@@ -18,9 +18,9 @@ public class CNScreenController : CopatoonScreen
 	void Awake ()
 	{
 		// Every element listed here is hidden on wake, and nothing in this class shows it again.
-		foreach (GameObject temp in IOSOnlyElements)
+		foreach (GameObject element in IOSOnlyElements)
 		{
-			temp.SetActive(false);
+			element.SetActive(false);
 		}
 	}
 

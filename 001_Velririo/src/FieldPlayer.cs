@@ -60,16 +60,16 @@ public class FieldPlayer : TeamPlayer
 	public override void Kick()
 	{
 		// Charge fraction from 0 to 1 over KickChargeTime seconds since StartKick.
-		float chargeTime = Mathf.InverseLerp( m_kickStartTime, m_kickStartTime + PlayerData.KickChargeTime, Time.time );
+		float chargeFraction = Mathf.InverseLerp( m_kickStartTime, m_kickStartTime + PlayerData.KickChargeTime, Time.time );
 
 		// Example: KickChargeMinimum 50, released after 0.2 s of a 1 s charge gives 0.5 anyway.
-		chargeTime = Mathf.Clamp( chargeTime, PlayerData.KickChargeMinimum / 100.0f, 1.0f );
+		chargeFraction = Mathf.Clamp( chargeFraction, PlayerData.KickChargeMinimum / 100.0f, 1.0f );
 
 		bool fireballed = false;
 		Ball.Instance.Dispatcher.StopAllFeedbacks();
 		string kickAnimation;
 		// Only a full charge gives the charged kick and the flame effect.
-		if( chargeTime < 1.0f )
+		if( chargeFraction < 1.0f )
 		{
 			kickAnimation = "kick";
 		}
@@ -81,7 +81,7 @@ public class FieldPlayer : TeamPlayer
 		}
 
 
-		m_kickDirection = m_kickDirection.normalized * PlayerData.KickStrength * chargeTime;
+		m_kickDirection = m_kickDirection.normalized * PlayerData.KickStrength * chargeFraction;
 
 		// Add some vertical strength
 		m_kickDirection += Vector3.up * 2;

@@ -7,7 +7,7 @@ public class Languages : MonoBehaviour
 	System.IO.StreamReader reader;
 	string line;
     string localLang =Application.systemLanguage.ToString();
-	int i, j=0, k=0;
+	int i, langIndex=0, pass=0;
     public string[] saperaterarry;
     public List<string> setTextlist = new List<string>();
 
@@ -30,12 +30,12 @@ public class Languages : MonoBehaviour
         localLang = Application.systemLanguage.ToString();
 
 		// The order here is the row order in AllLangData.xml. Index 4 (Arabic) triggers reshaping.
-		// An unlisted language leaves j unchanged, starting at 0 (English).
+		// An unlisted language leaves langIndex unchanged, starting at 0 (English).
 		string[] Langlist = {"English","French","Italian","Russian","Arabic","Japanese","Turkish","Chinese","Korean","Portuguese","Spanish"};
 		for(i=0;i<Langlist.Length;i++){
 			if(localLang==Langlist[i])
 			{
-				j=i;
+				langIndex=i;
 			}
 		}
 
@@ -49,8 +49,8 @@ public class Languages : MonoBehaviour
             return setTextlist;
         }
 
-        // Each pass reads two lines, one in the condition and one into line. k counts passes, so
-        // row j is the second line of pass j.
+        // Each pass reads two lines, one in the condition and one into line. pass counts passes, so
+        // row langIndex is the second line of pass langIndex.
         while (reader.ReadLine() != null)
         {
                 line = reader.ReadLine();
@@ -59,13 +59,13 @@ public class Languages : MonoBehaviour
                     Debug.Log("No data is find");
 
                 }
-                if (k == j)
+                if (pass == langIndex)
                 {
                     // Fields 0–4 are used, so a row with fewer than five parts throws
                     // IndexOutOfRangeException.
                     saperaterarry = line.Split('=');
 
-                    if (j == 4)
+                    if (langIndex == 4)
 
                     {
 
@@ -84,7 +84,7 @@ public class Languages : MonoBehaviour
                         setTextlist.Add(saperaterarry[4]);
                     }
                 }
-                k++;
+                pass++;
             }
 
             reader.Close();

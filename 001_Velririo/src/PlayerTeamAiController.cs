@@ -121,14 +121,14 @@ public class PlayerTeamAiController : AiController {
 		}
 		else {
 			// Collects the opponents currently being marked, not the own players.
-			List<FieldPlayer> myTeam = new List<FieldPlayer>();
+			List<FieldPlayer> markedOpponents = new List<FieldPlayer>();
 			for(int i = 0 ; i < _ownPlayers.Count;++i) {
 				FieldPlayer player = _playerMarkingMap[_ownPlayers[i]];
 				if(player != null) {
-					myTeam.Add(player);
+					markedOpponents.Add(player);
 				}
 			}
-			FieldPlayer closestMarking = myTeam.GetClosestFromPosition(selectedPlayer.transform.position); 
+			FieldPlayer closestMarking = markedOpponents.GetClosestFromPosition(selectedPlayer.transform.position); 
 			
 			if(_playerMarkingMap[selectedPlayer] != closestMarking) {
 				for(int i = 0; i < myTeamMinusSelected.Count; ++i)

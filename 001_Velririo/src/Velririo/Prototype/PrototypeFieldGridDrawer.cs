@@ -102,14 +102,14 @@ namespace Velririo.Prototype
 					// Only translate X and Z positions, grid is stacked on XZ plane
 					Vector3 localPosition = new Vector3(i, 0, j);
 					// Lays the quad flat on the XZ plane.
-					Quaternion localRotation = Quaternion.Euler(new Vector3(90.0f, 0, 0));
+					Quaternion cellRotation = Quaternion.Euler(new Vector3(90.0f, 0, 0));
 					// Cells must stay the same size, parent has local scale
 					Vector3 localScale = Vector3.one;
 
 					planeCell.transform.parent = gridParent.transform;
 					planeCell.transform.localPosition = localPosition;
 					// This sets world rotation, so the parent's rotation does not affect it.
-					planeCell.transform.rotation = localRotation;
+					planeCell.transform.rotation = cellRotation;
 					planeCell.transform.localScale = localScale;
 					planeCell.name = "Cell [" + i + "," + j + "]";
 					planeCell.renderer.material.shader = Shader.Find("Self-Illumin/Diffuse");
