@@ -20,7 +20,7 @@ public class CNLoadingController : MonoBehaviour
 	public void Load()
 	{
 		// The screen is kept awake from here on, and the next scene is always the age-check scene.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Application.LoadLevel(AgeControlScene);
 	}
 }

@@ -29,11 +29,9 @@ internal static class Parabola {
         // Clamped above so a flight time past the end holds at p_end; r is not clamped below zero.
         p_r = Mathf.Min(1, p_r);
 
-        Vector3 sample = new Vector3(p_ini.x   + (p_end.x - p_ini.x)  *p_r, 
-                                     p_ini.y   + (p_end.y - p_ini.y)  *p_r + Sample(p_r)*p_height, 
-                                     p_ini.z   + (p_end.z - p_ini.z)  *p_r);
-
-        return sample;
+        return new Vector3(p_ini.x   + (p_end.x - p_ini.x)  *p_r, 
+                           p_ini.y   + (p_end.y - p_ini.y)  *p_r + Sample(p_r)*p_height, 
+                           p_ini.z   + (p_end.z - p_ini.z)  *p_r);
     }
     
     /// <summary>
@@ -43,9 +41,8 @@ internal static class Parabola {
     public static Vector3 Derive(Vector3 p_ini, Vector3 p_end, float p_height, float p_r) {
         float d = Derive(p_r);
         Vector3 dir = p_end - p_ini;
-        Vector3 derivative = new Vector3(dir.x,
-                                         d*p_height,
-                                         dir.z);
-        return derivative;
+        return new Vector3(dir.x,
+                           d*p_height,
+                           dir.z);
     }
 }

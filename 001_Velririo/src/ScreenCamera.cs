@@ -44,8 +44,7 @@ public class ScreenCamera : MonoBehaviour
 		
 		// Ortho with bottom = height and top = 0 flips the Y axis, so world (0,0) is the top-left
 		// pixel and one world unit equals one pixel.
-		Matrix4x4 m = Matrix4x4.Ortho(0, m_width, m_height, 0, camera.nearClipPlane, camera.farClipPlane);
-		camera.projectionMatrix = m;
+		camera.projectionMatrix = Matrix4x4.Ortho(0, m_width, m_height, 0, camera.nearClipPlane, camera.farClipPlane);
 	}
 	
 }
