@@ -10,12 +10,12 @@ public class LocalizationData : MonoBehaviour
     public UILabel TermsLable;
     public UILabel PrivacyLable;
     public UILabel AcceptLable;
-    Languages d;
+    Languages languages;
     // Use this for initialization
     void Awake()
     {
-        d = new Languages();
-        localLangData = d.langmeth;
+        languages = new Languages();
+        localLangData = languages.langmeth;
 
         // Entries 0–4 fill these labels in this order. A list shorter than five throws.
         AgreementLable.text = localLangData[0];
